@@ -1,0 +1,14 @@
+using UnityEngine;
+
+public class CarSpeed : ScriptableObject
+{
+    void Start()
+    {
+
+    }
+
+    void Update()
+    {
+
+    }
+}

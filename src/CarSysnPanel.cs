@@ -1,0 +1,43 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+public class CarSysnPanel : BasePanel
+{
+    public Text[] numTexts;
+    public Transform carProgress;
+
+    protected override void Awake()
+    {
+        base.Awake();
+    }
+
+    public override void OnEnter()
+    {
+        base.OnEnter();
+    }
+
+    private void UpdataUI()
+    {
+        var chooseNum = 0;
+        // Assumes numTexts and components each have at least four entries.
+        for (int i = 0; i < 4; i++)
+        {
+            numTexts[i].text = GameManager.Instance.data.components[i].ToString();
+            if (chooseNum != 0)
+                chooseNum++;
+        }
+
+        // chooseNum / 4 is integer division, so the fill is 0 unless chooseNum reaches 4.
+        carProgress.Find("bg").GetComponent<Image>().fillAmount = chooseNum / 4;
+    }
+
+    // Start is called before the first frame update
+    void Start()
+    {
+    }
+
+    // Update is called once per frame
+    void Update()
+    {
+    }
+}
