@@ -74,7 +74,7 @@ public class AudioManager : MonoBehaviour
         if (GameManager.Instance.data.IsShock)
         {
 
-            Util.ControlsBase<AdControl>.Instance.Vibrate();
+            ControlsBase<AdControl>.Instance.Vibrate();
 
         }
         if (!GameManager.Instance.data.IsSound)

@@ -951,8 +951,8 @@ public int AllCaiShenNum;
         }
         else
         {
-            int b = time % 10;
-            return Mathf.Clamp(b, b, 18) * 50;
+            int b = time / 10;
+            return Mathf.Clamp(b, 0, 18) * 50;
         }
 
     }

@@ -81,7 +81,7 @@ public class CarPage : BasePanel
                     // and levelCostMoney 50, going from level 0 to level 1 (nLevel 1) costs 100,
                     // and the next upgrade (nLevel 2) costs 150.
                     var cost = data.initCost + data.levelCostMoney * (nLevel - 1);
-                    var isMax = GameManager.hbDataManager.isMaxLevel(index);
+                    var isMax = GameManager.hbDataManager.isMaxLevel(i);
                     // On a locked car this branch unlocks by deducting the cost, with no balance
                     // check, so Coin can go below zero.
                     if (!GameManager.Instance.data.Cars[i])
@@ -103,7 +103,7 @@ public class CarPage : BasePanel
                     {
                         // The next card is refreshed before the level changes, so its unlock state
                         // is evaluated against the previous car's old level.
-                        UpdateUI(index + 1);
+                        if (i + 1 < panleTrans.childCount) UpdateUI(i + 1);
                         GameManager.Instance.data.Coin -= cost;
                         GameManager.Instance.data.carsLevel[i]++;
                         // Every paid or ad upgrade counts toward red task 3. redTasks must hold at
@@ -182,9 +182,9 @@ public class CarPage : BasePanel
                                 
                                 InitUI();
                                 GameManager.Instance.SaveData();
-                                if (GameManager.hbDataManager.isMaxLevel(index))
+                                if (GameManager.hbDataManager.isMaxLevel(i))
                                 {
-                                    UpdateUI(index + 1);
+                                    if (i + 1 < panleTrans.childCount) UpdateUI(i + 1);
                                 }
                             }
                             else if (!GameManager.Instance.data.Cars[i]) //解锁

@@ -69,7 +69,7 @@ public static class Extensions
             endRota = 1800 + randomIndex;
         }
 
-        transTurntableTrans.DOLocalRotate(new Vector3(0, 0, endRota), time, RotateMode.LocalAxisAdd).OnComplete(callback);
+        transTurntableTrans.DOLocalRotate(new Vector3(0, 0, endRota - transTurntableTrans.localEulerAngles.z), time, RotateMode.LocalAxisAdd).OnComplete(callback);
         if (isRange)
         {
             return rangeNum;

@@ -115,6 +115,9 @@ public class GameManager : MonoBehaviour
         BinaryFormatter bf = new BinaryFormatter();
         bf.Serialize(file, data);
         file.Close();
+        FileStream houseFile = File.Open(Application.persistentDataPath + "/House.bin", FileMode.OpenOrCreate);
+        bf.Serialize(houseFile, houseData);
+        houseFile.Close();
     }
 
     public bool LoadData()

@@ -288,7 +288,7 @@ public class HBPanel : BasePanel
     /// <param name="multiple">双倍系数</param>
     /// <param name="isOpenN">false 关闭红包界面  true 打开红包界面</param>
     /// <param name="action">关闭红包界面回调函数</param>
-    public static void OpenHBPanel(string openPoint,string doublePoint,  float moneyN, float multiple, bool isOpenN,
+    public static void OpenHBPanel(string openPoint,string doublePoint,  float moneyN, float multiple, bool isOpenN = false,
         bool isWinB = false, Action action = null)
     {
         HBPanel.openPoint = openPoint;

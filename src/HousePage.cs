@@ -262,7 +262,7 @@ public class HousePage : BasePanel
             // 获取楼层经验
             for (var j = 0; j < temp.GetNum() - 2; j++)
             {
-                var bulid = temp.GetOther(j);
+                var bulid = temp.GetOther(j + 2);
                 if (tempHData.otherNum[j])
                 {
                     experienceTemp += bulid.experience;
@@ -541,7 +541,7 @@ public class HousePage : BasePanel
         {
             hData.otherNum[n - 2] = true;
             var bulid = house.GetOther(n);
-            AudioManager.Instance.PlaySourceEffect(SoundType.BuildHouse);
+            AudioManager.Instance.PlaySourceEffect(SoundType.CarBuild);
             GameManager.Instance.data.HouseExperience += bulid.experience;
             HBPanel.OpenHBPanel("", "", GameManager.Instance.RandomHB(), 1f, true, false, null);
             UpdateUI();
@@ -620,7 +620,7 @@ public class HousePage : BasePanel
     private void BuyHouse()
     {
         var temp = house.GetHouse()[hData.houseLevelNum + 1];
-        AudioManager.Instance.PlaySourceEffect(SoundType.BuildHouse);
+        AudioManager.Instance.PlaySourceEffect(SoundType.CarBuild);
         hData.houseLevelNum++;
         // The first purchase takes the house from -1 to 0. It stamps lastTime, so the income timer
         // has a value to parse.
@@ -691,7 +691,7 @@ public class HousePage : BasePanel
     {
         var temp = house.GetTwo()[hData.houseTwoNum + 1];
         hData.houseTwoNum++;
-        AudioManager.Instance.PlaySourceEffect(SoundType.BuildHouse);
+        AudioManager.Instance.PlaySourceEffect(SoundType.CarBuild);
         GameManager.Instance.data.Coin -= temp.coin;
         GameManager.Instance.data.HouseExperience += temp.experience;
         OnBuyBtnClik();
@@ -819,7 +819,7 @@ public class HousePage : BasePanel
         base.OnEnter();
         hbPage.transform.Find("close").gameObject.SetActive(false);
 
-        AudioManager.Instance.PlaySourceLoop(SoundType.Sea);
+        AudioManager.Instance.PlaySourceLoop(SoundType.UIFlyHb);
         ControlsBase<AdControl>.Instance.SendUMengMsg("house");
 
         hbPage.gameObject.SetActive(false);

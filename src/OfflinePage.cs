@@ -16,8 +16,7 @@ public class OfflinePage : BasePanel
 
     private void OnBtnClick()
     {
-        // This replaces HbCoin with the offline value rather than adding to it.
-        GameManager.Instance.data.HbCoin=GameManager.Instance.data.ShowOffLinePanle();
+        GameManager.Instance.data.HbCoin+=GameManager.Instance.data.ShowOffLinePanle();
         // The stamp is month/day/hour/minute with no year, for example "3/7/14/5".
         GameManager.Instance.data.offLineTime = DateTime.Now.Month + "/" + DateTime.Now.Day + "/" + DateTime.Now.Hour + "/" + DateTime.Now.Minute;
         GameManager.Instance.SaveData();

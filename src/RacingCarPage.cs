@@ -381,9 +381,7 @@ public class RacingCarPage : BasePanel
                 List<int> testpaiming = new List<int>();
                 foreach (var item in paiming)
                     testpaiming.Add(item);
-                // The upper bound is exclusive. The value drawn is compared with rank numbers, not
-                // used as an index.
-                var temp = Random.Range(testpaiming[0], testpaiming.Count);
+                var temp = testpaiming[Random.Range(0, testpaiming.Count)];
                 if (temp == 2)
                 {
                     paiming.Remove(2);
@@ -412,7 +410,7 @@ public class RacingCarPage : BasePanel
                     foreach (var item in paiming)
                         if (item != 1)
                             testpaiming.Add(item);
-                    var temp = Random.Range(testpaiming[0], testpaiming.Count);
+                    var temp = testpaiming[Random.Range(0, testpaiming.Count)];
                     if (temp == 2)
                     {
                         paiming.Remove(2);
@@ -433,7 +431,7 @@ public class RacingCarPage : BasePanel
                 // When the chosen car is set to win, rank 1 is held back from the other cars.
                 if (rankInt < 80)
                     testpaiming.Remove(1);
-                var temp = Random.Range(testpaiming[0], testpaiming.Count);
+                var temp = testpaiming[Random.Range(0, testpaiming.Count)];
                 if (temp == 1)
                 {
                     paiming.Remove(1);
@@ -467,7 +465,7 @@ public class RacingCarPage : BasePanel
                     foreach (var item in paiming)
                         if (item != 1)
                             testpaiming.Add(item);
-                    var temp = Random.Range(testpaiming[0], testpaiming.Count);
+                    var temp = testpaiming[Random.Range(0, testpaiming.Count)];
                     if (temp == 2)
                     {
                         paiming.Remove(2);
@@ -487,7 +485,7 @@ public class RacingCarPage : BasePanel
                     testpaiming.Add(item);
                 if (rankInt < 50)
                     testpaiming.Remove(1);
-                var temp = Random.Range(testpaiming[0], testpaiming.Count);
+                var temp = testpaiming[Random.Range(0, testpaiming.Count)];
                 if (temp == 1)
                 {
                     paiming.Remove(1);
@@ -506,7 +504,7 @@ public class RacingCarPage : BasePanel
                 }
             }
         }
-        else if ((GameManager.Instance.data.CarTimes > 20 && GameManager.Instance.data.Money < 90))
+        else if ((GameManager.Instance.data.CarTimes > 10 && GameManager.Instance.data.Money < 90))
         {
             if (choose == i)
             {
@@ -521,7 +519,7 @@ public class RacingCarPage : BasePanel
                     foreach (var item in paiming)
                         if (item != 1)
                             testpaiming.Add(item);
-                    var temp = Random.Range(testpaiming[0], testpaiming.Count);
+                    var temp = testpaiming[Random.Range(0, testpaiming.Count)];
                     if (temp == 2)
                     {
                         paiming.Remove(2);
@@ -541,7 +539,7 @@ public class RacingCarPage : BasePanel
                     testpaiming.Add(item);
                 if (rankInt < gaiLv)
                     testpaiming.Remove(1);
-                var temp = Random.Range(testpaiming[0], testpaiming.Count);
+                var temp = testpaiming[Random.Range(0, testpaiming.Count)];
                 if (temp == 1)
                 {
                     paiming.Remove(1);
@@ -568,7 +566,7 @@ public class RacingCarPage : BasePanel
                 foreach (var item in paiming)
                     if (item != 1)
                         testpaiming.Add(item);
-                var temp1 = Random.Range(testpaiming[0], testpaiming.Count);
+                var temp1 = testpaiming[Random.Range(0, testpaiming.Count)];
                 if (temp1 == 2)
                 {
                     paiming.Remove(2);
@@ -588,7 +586,7 @@ public class RacingCarPage : BasePanel
                 // At Money of 35 or less, other cars also cannot draw rank 1.
                 if (GameManager.Instance.data.Money <= 35)
                     testpaiming.Remove(1);
-                var temp = Random.Range(testpaiming[0], testpaiming.Count);
+                var temp = testpaiming[Random.Range(0, testpaiming.Count)];
                 if (temp == 1)
                 {
                     paiming.Remove(1);

@@ -38,9 +38,8 @@ public class RankPage : BasePanel
     protected override void Awake()
     {
         base.Awake();
-        // Awake runs once per instance, so new generated players are appended and saved each time
-        // this panel is created.
-        RefershInfo();
+        if (GameManager.Instance.data.rankP.Count == 0)
+            RefershInfo();
     }
 
 

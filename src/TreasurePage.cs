@@ -120,9 +120,8 @@ public class TreasurePage : BasePanel
                 BoxImg.GetChild(2).gameObject.SetActive(true);
                 BoxImg.GetChild(3).gameObject.SetActive(false);
                 BoxImg.GetChild(2).GetComponent<Image>().sprite = Resources.Load<Sprite>("CarImage/" + UnLockFristCat());
-                GameManager.Instance.data.Cars[UnLockFristCat()] = true;
-                // Stores the unlocked index minus one; for index 0 this writes -1.
-                GameManager.Instance.data.NowCar = UnLockFristCat() - 1;
+                GameManager.Instance.data.NowCar = UnLockFristCat();
+                GameManager.Instance.data.Cars[GameManager.Instance.data.NowCar] = true;
                 GameManager.Instance.SaveData();
             }
             else if (prize == 500 && UnLockFirstHouse() != -1)
@@ -132,8 +131,8 @@ public class TreasurePage : BasePanel
                 BoxImg.GetChild(2).gameObject.SetActive(true);
                 BoxImg.GetChild(3).gameObject.SetActive(false);
                 BoxImg.GetChild(2).GetComponent<Image>().sprite = Resources.Load<Sprite>("Theme/" + (UnLockFirstHouse() + 1) + "/1");
-                GameManager.Instance.data.House[UnLockFirstHouse()] = true;
-                GameManager.Instance.data.NowHouse = UnLockFirstHouse() - 1;
+                GameManager.Instance.data.NowHouse = UnLockFirstHouse();
+                GameManager.Instance.data.House[GameManager.Instance.data.NowHouse] = true;
                 // Clears the current background children so the newly unlocked theme can be loaded
                 // in their place.
                 Transform background = LoadScene.Instance.transform.GetChild(2);
@@ -157,9 +156,7 @@ public class TreasurePage : BasePanel
                 float hbnum = Convert.ToSingle(Math.Round(GameManager.Instance.RandomHBNum() / 2, 2));
                 BoxImg.GetChild(3).GetComponent<Text>().text = hbnum + "元";
                 GameManager.Instance.data.HbCoin += hbnum;
-                // Accumulates the preset hbNumOne rather than the amount shown, so doubling
-                // credits that preset value per cash chest.
-                getHB += hbNumOne;
+                getHB += hbnum;
             }
         }
         else

@@ -246,9 +246,7 @@ public class TurntablePage : BasePanel
         getTra.Find("p").GetChild(0).gameObject.SetActive(bigHbNum == 0 ? false : true);
         getTra.Find("p").GetChild(1).gameObject.SetActive(hbNum == 0 ? false : true);
         getTra.Find("p").GetChild(2).gameObject.SetActive(getPhoneCardsNum == 0 ? false : true);
-        // The row shown only when bigHbNum is non-zero displays the overall total, not bigHbNum
-        // itself.
-        getTra.Find("p").GetChild(0).GetChild(1).GetComponent<Text>().text = hbCoin.ToString("F2") + "元";
+        getTra.Find("p").GetChild(0).GetChild(1).GetComponent<Text>().text = bigHbNum.ToString("F2") + "元";
         getTra.Find("p").GetChild(1).GetChild(1).GetComponent<Text>().text = hbNum.ToString("F2") + "元";
         getTra.Find("p").GetChild(2).GetChild(1).GetComponent<Text>().text = "x" + getPhoneCardsNum;
     }

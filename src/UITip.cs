@@ -65,7 +65,7 @@ public class UITip : MonoBehaviour
 
         Vector3 tweenTarget = Vector3.zero;
 
-        if (car.carState == Car.carStates.toRight)
+        if (car.carState == CarState.X)
         {
             // Cars facing right drift mostly sideways, other cars mostly up or down. isRightOrUp
             // sets the sign.

@@ -155,7 +155,7 @@ public class Woman : MonoBehaviour
             trans.DOLocalMove(dis.normalized * 10 * 3 + new Vector3(0, 25, 0), 3);
             trans.DOLocalRotate(new Vector3(0, 0, 900), 3, RotateMode.LocalAxisAdd);
             AdControl.Instance.SendUMengMsg("level_fail", GameManager.Instance.data.Level.ToString());
-            AudioManager.Instance.PlaySourceEffect(SoundType.Woman);
+            AudioManager.Instance.PlaySourceEffect(SoundType.UIFlyWoman);
             UIManager.Instance.PushPanel(UIPanelType.LOSE_PAGE);
         }
     }
