@@ -51,17 +51,17 @@ public class AdManager : Util.Singleton<AdManager>
     
     public void showBannerAd()
     {
-        
+        Stubs.AdNetwork.ShowBanner();
     }
 
     public void showIntAd(AndroidControl.Callback succ, AndroidControl.Callback fail)
     {
-        
+        Stubs.AdNetwork.ShowInterstitial(() => succ?.Invoke(), () => fail?.Invoke());
     }
     
     public void showRwAd(AndroidControl.Callback complete, AndroidControl.Callback close, AndroidControl.Callback fail)
     {
-        
+        Stubs.AdNetwork.ShowRewarded(() => complete?.Invoke(), () => close?.Invoke(), () => fail?.Invoke());
     }
 
     public void catchBannerAd()

@@ -160,9 +160,9 @@ public class GameManager : MonoBehaviour
 
        
                 BinaryFormatter bf2 = new BinaryFormatter();
-                FileStream file2 = File.Open(Application.persistentDataPath + "/House.bin", FileMode.OpenOrCreate);
-             houseData = (HouseData)bf2.Deserialize(file2);
-                file2.Close();
+                FileStream file3 = File.Open(Application.persistentDataPath + "/House.bin", FileMode.OpenOrCreate);
+             houseData = (HouseData)bf2.Deserialize(file3);
+                file3.Close();
           
        
         return true;

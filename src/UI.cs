@@ -1,0 +1,6 @@
+/// <summary>
+/// Namespace imported by HouseCamra, OnHouseClick and TipManager; nothing in it is used.
+/// </summary>
+namespace UI
+{
+}

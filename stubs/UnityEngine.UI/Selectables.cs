@@ -1,0 +1,136 @@
+// Stand-in for Unity's uGUI controls (the engine is not here): Selectable, Button, Toggle and
+// InputField. A click is OnPointerClick, as the EventSystem would send it.
+using UnityEngine.Events;
+using UnityEngine.EventSystems;
+
+namespace UnityEngine.UI
+{
+    public class Selectable : MonoBehaviour
+    {
+        public bool interactable = true;
+
+        /// <summary>
+        /// True when this control and every enabled CanvasGroup on it or above it let input
+        /// through.
+        /// </summary>
+        public bool IsInteractable()
+        {
+            if (!interactable)
+            {
+                return false;
+            }
+            for (Transform t = transform; t != null; t = t.parent)
+            {
+                CanvasGroup group = t.GetComponent<CanvasGroup>();
+                if (group != null && group.enabled && !group.interactable)
+                {
+                    return false;
+                }
+            }
+            return true;
+        }
+
+        /// <summary>
+        /// True when the control is enabled on an object that is active in the hierarchy.
+        /// </summary>
+        public bool IsActive()
+        {
+            return enabled && gameObject.activeInHierarchy;
+        }
+    }
+
+    public class Button : Selectable, IPointerClickHandler
+    {
+        public class ButtonClickedEvent : UnityEvent
+        {
+        }
+
+        private ButtonClickedEvent m_OnClick = new ButtonClickedEvent();
+
+        public ButtonClickedEvent onClick
+        {
+            get { return m_OnClick; }
+            set { m_OnClick = value; }
+        }
+
+        public void OnPointerClick(PointerEventData eventData)
+        {
+            if (!IsActive() || !IsInteractable())
+            {
+                return;
+            }
+            m_OnClick.Invoke();
+        }
+    }
+
+    public class Toggle : Selectable, IPointerClickHandler
+    {
+        public class ToggleEvent : UnityEvent<bool>
+        {
+        }
+
+        private ToggleEvent m_OnValueChanged = new ToggleEvent();
+
+        [SerializeField]
+        private bool m_IsOn;
+
+        public ToggleEvent onValueChanged
+        {
+            get { return m_OnValueChanged; }
+            set { m_OnValueChanged = value; }
+        }
+
+        /// <summary>
+        /// Setting a different value raises onValueChanged with it; the same value does nothing.
+        /// </summary>
+        public bool isOn
+        {
+            get { return m_IsOn; }
+            set
+            {
+                if (m_IsOn == value)
+                {
+                    return;
+                }
+                m_IsOn = value;
+                m_OnValueChanged.Invoke(value);
+            }
+        }
+
+        public void OnPointerClick(PointerEventData eventData)
+        {
+            if (!IsActive() || !IsInteractable())
+            {
+                return;
+            }
+            isOn = !isOn;
+        }
+    }
+
+    public class InputField : Selectable
+    {
+        /// <summary>
+        /// The Text that shows what was typed (a child of the field).
+        /// </summary>
+        public Text textComponent;
+
+        [SerializeField]
+        private string m_Text = "";
+
+        /// <summary>
+        /// What is typed in the field; setting it also shows it in textComponent.
+        /// </summary>
+        public string text
+        {
+            get { return m_Text; }
+            set
+            {
+                m_Text = value ?? "";
+                if (textComponent != null)
+                {
+                    textComponent.text = m_Text;
+                }
+            }
+        }
+    }
+}
