@@ -96,7 +96,7 @@ public static class GameHost
         roots.Add(tips);
 
         var level = Root("LoadScene");
-        foreach (var group in new[] { "Car", "Woman", "Road", "Theme", "Railing" })
+        foreach (var group in new[] { "Car", "Woman", "Theme", "Road", "Railing" })
             Child(level, group);
         level.AddComponent<LoadScene>();
         roots.Add(level);

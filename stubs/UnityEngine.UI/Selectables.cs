@@ -1,5 +1,6 @@
 // Stand-in for Unity's uGUI controls (the engine is not here): Selectable, Button, Toggle and
 // InputField. A click is OnPointerClick, as the EventSystem would send it.
+using System;
 using UnityEngine.Events;
 using UnityEngine.EventSystems;
 
@@ -41,10 +42,12 @@ namespace UnityEngine.UI
 
     public class Button : Selectable, IPointerClickHandler
     {
+        [Serializable]
         public class ButtonClickedEvent : UnityEvent
         {
         }
 
+        [SerializeField]
         private ButtonClickedEvent m_OnClick = new ButtonClickedEvent();
 
         public ButtonClickedEvent onClick

@@ -135,6 +135,12 @@ namespace UnityEngine
         // Depth first, this object first; without includeInactive only active objects are searched.
         public T GetComponentInChildren<T>(bool includeInactive = false)
         {
+            // The object itself is always searched, active or not.
+            T own = GetComponent<T>();
+            if (own != null)
+            {
+                return own;
+            }
             List<T> list = new List<T>();
             Collect(this, activeInHierarchy, includeInactive, list, true);
             return list.Count > 0 ? list[0] : default;
