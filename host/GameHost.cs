@@ -265,7 +265,8 @@ public static class GameHost
     /// </summary>
     static string WhyNotClickable(Transform t)
     {
-        if (!t.gameObject.activeInHierarchy)
+        var graphic = t.GetComponent<Graphic>();
+        if (!t.gameObject.activeInHierarchy || (graphic != null && !graphic.enabled))
             return "hidden";
         var button = t.GetComponent<Button>();
         var toggle = t.GetComponent<Toggle>();
