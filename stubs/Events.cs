@@ -1,8 +1,10 @@
 // Stand-in for Unity's UnityEngine.Events (the engine is not here): the delegates and the
 // listener lists that buttons, toggles and scroll views raise. Calls set up in a prefab (Unity's
-// inspector) are kept as persistent calls: a method by name on the target object's behaviours.
+// inspector) are kept as persistent calls: GameObject.SetActive, or a method by name on the target
+// object's behaviours.
 using System;
 using System.Collections.Generic;
+using System.Reflection;
 
 namespace UnityEngine.Events
 {
@@ -15,6 +17,7 @@ namespace UnityEngine.Events
     {
         public GameObject target;
         public string method;
+        public bool boolArgument;
     }
 
     [Serializable]
@@ -43,6 +46,13 @@ namespace UnityEngine.Events
         {
             foreach (PersistentCall call in persistentCalls.ToArray())
             {
+                // A GameObject method taking a bool (SetActive), else a method of the object's behaviours.
+                MethodInfo onObject = typeof(GameObject).GetMethod(call.method, new[] { typeof(bool) });
+                if (call.target != null && onObject != null)
+                {
+                    onObject.Invoke(call.target, new object[] { call.boolArgument });
+                    continue;
+                }
                 foreach (MonoBehaviour mb in call.target != null ? call.target.GetComponents<MonoBehaviour>() : new MonoBehaviour[0])
                 {
                     if (Engine.SendMessage(mb, call.method))
