@@ -66,16 +66,16 @@ public class RacingCarPage : BasePanel
                 UIRoot.Instance.UIGuidePanel.GetComponent<UIGuidePanel>().ShowGuideView(suerBtn.transform.GetComponent<RectTransform>(), "点击开始下注");
             }
         });
-        // Back is ignored while a race runs, and a reset follows leaving so the next visit starts
-        // clean.
+        // Back is ignored while a race runs, and a reset comes before leaving (InitUI needs the
+        // page active) so the next visit starts clean.
         backBtn.onClick.AddListener(delegate ()
         {
             //游戏中不可返回。
             if (StartGame)
                 return;
+            AgainGame();
             UIManager.Instance.BackToLastPanel();
             UIManager.Instance.GetPanel(UIPanelType.HOME_PAGE).GetComponent<HomePage>().carTime = 59;
-            AgainGame();
         });
         //观看视屏获得两倍奖励
         winPanel.Find("GetBtn").GetComponent<Button>().onClick.AddListener(delegate ()
@@ -342,8 +342,10 @@ public class RacingCarPage : BasePanel
         // Both values are drawn once so every car in this race is judged by the same numbers.
         rankInt = Random.Range(0, 100);
         gaiLv = Random.Range(5, 41);
-        for (int i = 0; i < 3; i++)
+        // The chosen car draws its rank first, so a car set to lose always finds rank 2 or 3 left.
+        for (int k = 0; k < 3; k++)
         {
+            int i = (choose + k) % 3;
             switch (i)
             {
                 case 0:

@@ -56,9 +56,10 @@ namespace UnityEngine
                 RunCoroutines(false);
                 RunInvokes();
                 CallAll("LateUpdate");
-                Physics.Simulate();
                 RunCoroutines(true);
                 RunDestroys();
+                // Objects destroyed this frame are gone before the physics step, as in Unity.
+                Physics.Simulate();
                 SceneManager.RunPending();
                 Input.EndFrame();
             }
