@@ -265,8 +265,9 @@ public static class GameHost
     /// </summary>
     static string WhyNotClickable(Transform t)
     {
-        var graphic = t.GetComponent<Graphic>();
-        if (!t.gameObject.activeInHierarchy || (graphic != null && !graphic.enabled))
+        // A tap lands on the control's own graphics or its children's.
+        if (!t.gameObject.activeInHierarchy || !t.GetComponentsInChildren<Graphic>().Any(g => g.enabled && g.raycastTarget)
+            && t.GetComponentInChildren<Graphic>(true) != null)
             return "hidden";
         var button = t.GetComponent<Button>();
         var toggle = t.GetComponent<Toggle>();
