@@ -12,6 +12,14 @@ public abstract class GameTest : IDisposable
 {
     protected readonly string save = Path.Combine(Path.GetTempPath(), "cars-test-" + Guid.NewGuid().ToString("N"));
 
+    // The game's log: an exception inside a message, coroutine or tween fails the test.
+    readonly StringWriter log = new StringWriter();
+
+    protected GameTest()
+    {
+        Console.SetError(log);
+    }
+
     /// <summary>
     /// Starts the game and waits out the splash; with claim, takes the offline income so that the
     /// home page is on top over level 1.
@@ -62,5 +70,7 @@ public abstract class GameTest : IDisposable
         Engine.Reset();
         if (Directory.Exists(save))
             Directory.Delete(save, true);
+        Assert.DoesNotContain("[exception]", log.ToString());
+        Assert.DoesNotContain("tween killed after an error", log.ToString());
     }
 }
