@@ -8,27 +8,11 @@ using Xunit;
 
 public class EventTests : GameTest
 {
-    /// <summary>
-    /// Starts at the given level, past the first level's pause, with the home page on top.
-    /// </summary>
-    void StartAt(int level)
-    {
-        Start(claim: false);
-        Data.Level = level;
-        GameManager.Instance.LoadLevel();
-        Click("btnGet");
-    }
-
     void Restart()
     {
         GameHost.Boot(save);
         Wait(12);
         Click("btnGet");
-    }
-
-    static bool Shown(string path)
-    {
-        return Top.transform.Find(path).gameObject.activeSelf;
     }
 
     /// <summary>

@@ -32,6 +32,17 @@ public abstract class GameTest : IDisposable
             Click("btnGet");
     }
 
+    /// <summary>
+    /// Starts on a save at this level and takes the offline income: from level 2 on the home page
+    /// takes input.
+    /// </summary>
+    protected void StartAt(int level)
+    {
+        Start(claim: false);
+        Data.Level = level;
+        Click("btnGet");
+    }
+
     protected static PlayData Data => GameManager.Instance.data;
 
     protected static BasePanel Top => UIManager.Instance.mPanelStack.Peek();
@@ -45,6 +56,11 @@ public abstract class GameTest : IDisposable
     {
         string result = GameHost.Click(path);
         Assert.True(result.StartsWith("clicked"), result);
+    }
+
+    protected static bool Shown(string path)
+    {
+        return Top.transform.Find(path).gameObject.activeInHierarchy;
     }
 
     protected static void Wait(float seconds)

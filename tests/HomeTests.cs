@@ -52,7 +52,7 @@ public class HomeTests : GameTest
     /// <summary>
     /// Restarts on the same save at this level (from level 2 the home page takes input).
     /// </summary>
-    void StartAt(int level)
+    void RestartAt(int level)
     {
         Start();
         Data.Level = level;
@@ -73,7 +73,7 @@ public class HomeTests : GameTest
     [Fact]
     public void RestartButtonReloadsTheLevel()
     {
-        StartAt(2);
+        RestartAt(2);
         string parked = Cars();
         GameHost.Swipe("0", "up");
         Wait(1);
@@ -88,7 +88,7 @@ public class HomeTests : GameTest
     {
         foreach (var (level, shown) in new[] { (1, true), (3, true), (4, false) })
         {
-            StartAt(level);
+            RestartAt(level);
             Assert.Equal(shown, Panel<HomePage>(UIPanelType.HOME_PAGE).tip.gameObject.activeSelf);
             Assert.Equal(shown, TipManager.Instance.tipCar != null || TipManager.Instance.tipMoveCar != null);
         }
@@ -97,7 +97,7 @@ public class HomeTests : GameTest
     [Fact]
     public void SettingsToggleSoundAndVibrationAndKeepThem()
     {
-        StartAt(2);
+        RestartAt(2);
         Click("settingBtn");
         Click("settingBtn/Sound");
         Click("settingBtn/Shock");
@@ -185,7 +185,7 @@ public class HomeTests : GameTest
     [Fact]
     public void PanelStackPushesPopsAndGoesBack()
     {
-        StartAt(2);
+        RestartAt(2);
         UIManager ui = UIManager.Instance;
         ui.PushPanel(UIPanelType.SCENE_PAGE);
         Assert.IsType<ScenePage>(Top);

@@ -3,16 +3,6 @@ using Xunit;
 
 public class HouseRaceTests : GameTest
 {
-    /// <summary>
-    /// Starts past level 1 (whose home page waits for the hint), so the home page takes taps.
-    /// </summary>
-    void StartAtLevel(int level)
-    {
-        Start(claim: false);
-        Data.Level = level;
-        Click("btnGet");
-    }
-
     void OpenHouse0()
     {
         Click("sigBtn");
@@ -26,7 +16,7 @@ public class HouseRaceTests : GameTest
     [Fact]
     public void HouseViewBuysWallUnlocksExtraCollectsAndKeepsThemAfterRestart()
     {
-        StartAtLevel(10);
+        StartAt(10);
         Data.Coin = 1000;
         OpenHouse0();
         // Level 10 puts the four houses at stages 1, 0, 0, 0: 30 + 15 + 20 + 25 XP.
@@ -60,7 +50,7 @@ public class HouseRaceTests : GameTest
     [Fact]
     public void CarRaceWinsTheFirstRacePaysTheBetRuleThenRetriesAndGoesBack()
     {
-        StartAtLevel(10);
+        StartAt(10);
         UnityEngine.Random.InitState(3);
         Click("racingCarBtn");
         var page = Assert.IsType<RacingCarPage>(Top);

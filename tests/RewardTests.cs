@@ -6,27 +6,11 @@ using Xunit;
 public class RewardTests : GameTest
 {
     /// <summary>
-    /// Starts a player on level 2, so that the home page takes input.
-    /// </summary>
-    private void Home()
-    {
-        Start(claim: false);
-        Data.Level = 2;
-        Click("btnGet");
-        Assert.IsType<HomePage>(Top);
-    }
-
-    /// <summary>
     /// The amount in a text such as "1.25元" or "1.25 元已存入".
     /// </summary>
     private static float Amount(string text)
     {
         return float.Parse(text.Substring(0, text.IndexOf('元')).Trim(), CultureInfo.InvariantCulture);
-    }
-
-    private static bool Shown(string path)
-    {
-        return Top.transform.Find(path).gameObject.activeInHierarchy;
     }
 
     private static float WheelAngle()
@@ -38,7 +22,7 @@ public class RewardTests : GameTest
     [Fact]
     public void SignInCreditsTheDayAndKeepsIt()
     {
-        Home();
+        StartAt(2);
         Data.IsFristJoin = false;
         Data.Hb = 10;
         Click("sigBtn");
@@ -65,7 +49,7 @@ public class RewardTests : GameTest
     [Fact]
     public void SignButtonTakesTheFirstOpenDayAndTheSeventhOpensAnEnvelope()
     {
-        Home();
+        StartAt(2);
         Data.IsFristJoin = false;
         Data.DaysList.AddRange(new[] { "a", "b" });
         Data.Days[0] = true;
@@ -95,7 +79,7 @@ public class RewardTests : GameTest
     [Fact]
     public void SingleSpinsPayAndStopOnTheSlotTheyPay()
     {
-        Home();
+        StartAt(2);
         // Past the first-spin guide and with 90 phone cards, every spin lands on the envelope, slot 5.
         Data.firstTurntable = 0;
         Data.phoneCards = 90;
@@ -118,7 +102,7 @@ public class RewardTests : GameTest
     [Fact]
     public void TripleSpinPaysItsThreePrizesAndDoubles()
     {
-        Home();
+        StartAt(2);
         Data.firstTurntable = 0;
         Data.phoneCards = 90;
         Data.TurntableNum = 3;
@@ -146,7 +130,7 @@ public class RewardTests : GameTest
     [Fact]
     public void SpinTicketsComeByAdAndTheTripleSpinNeedsThree()
     {
-        Home();
+        StartAt(2);
         Data.firstTurntable = 0;
         Data.phoneCards = 90;
         Data.TurntableNum = 0;
@@ -174,7 +158,7 @@ public class RewardTests : GameTest
     [Fact]
     public void ChestsOpenByKeyThenByAdPayTheirPrizesAndDoublingPaysAgain()
     {
-        Home();
+        StartAt(2);
         for (int i = 0; i < 11; i++)
             Data.Cars[i] = true;
         for (int i = 0; i < 8; i++)

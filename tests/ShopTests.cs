@@ -4,17 +4,6 @@ using Xunit;
 
 public class ShopTests : GameTest
 {
-    /// <summary>
-    /// Starts the game with the save at the given level and takes the offline income, so that the
-    /// home page takes input.
-    /// </summary>
-    private void Home(int level)
-    {
-        Start(claim: false);
-        Data.Level = level;
-        Click("btnGet");
-    }
-
     private static string Printed(Action action)
     {
         var old = Console.Out;
@@ -39,7 +28,7 @@ public class ShopTests : GameTest
     [Fact]
     public void WithdrawNeedsLevelFiveThenGoesThroughWeChatOnce()
     {
-        Home(4);
+        StartAt(4);
         Click("hbBtn");
         Assert.IsType<CashPage>(Top);
         Assert.Equal("当前关卡4/5", TextAt("taskTip/Task1/nowlevelText"));
@@ -65,7 +54,7 @@ public class ShopTests : GameTest
     [Fact]
     public void PhoneTicketSpinsForFragmentsTaskPaysExchangeAnswers()
     {
-        Home(10);
+        StartAt(10);
         Click("phoneBtn");
         Assert.IsType<PhonePanel>(Top);
         Click("beginBtn");
@@ -91,7 +80,7 @@ public class ShopTests : GameTest
     [Fact]
     public void PhoneRefusesSpinWithoutTicketAndTaskBelowItsLevel()
     {
-        Home(9);
+        StartAt(9);
         Data.Lottery = 0;
         Click("phoneBtn");
         Click("beginBtn");
@@ -106,7 +95,7 @@ public class ShopTests : GameTest
     [Fact]
     public void ThemeIsChosenWhenUnlockedAndUnlockedByAd()
     {
-        Home(5);
+        StartAt(5);
         Data.House[1] = true;
         Click("sceneBtn");
         Assert.IsType<ScenePage>(Top);
@@ -132,7 +121,7 @@ public class ShopTests : GameTest
     [Fact]
     public void CarIsSelectedAndUpgradedByCoinOrAdEvenOnTheLastCard()
     {
-        Home(12);
+        StartAt(12);
         Data.Coin = 1000;
         Data.Cars[11] = true;
         Click("sceneBtn");
