@@ -1,46 +1,16 @@
 // Stand-in for Unity's uGUI controls (the engine is not here): Selectable, Button, Toggle and
-// InputField. A click is OnPointerClick, as the EventSystem would send it.
+// InputField.
 using System;
 using UnityEngine.Events;
-using UnityEngine.EventSystems;
 
 namespace UnityEngine.UI
 {
     public class Selectable : MonoBehaviour
     {
         public bool interactable = true;
-
-        /// <summary>
-        /// True when this control and every enabled CanvasGroup on it or above it let input
-        /// through.
-        /// </summary>
-        public bool IsInteractable()
-        {
-            if (!interactable)
-            {
-                return false;
-            }
-            for (Transform t = transform; t != null; t = t.parent)
-            {
-                CanvasGroup group = t.GetComponent<CanvasGroup>();
-                if (group != null && group.enabled && !group.interactable)
-                {
-                    return false;
-                }
-            }
-            return true;
-        }
-
-        /// <summary>
-        /// True when the control is enabled on an object that is active in the hierarchy.
-        /// </summary>
-        public bool IsActive()
-        {
-            return enabled && gameObject.activeInHierarchy;
-        }
     }
 
-    public class Button : Selectable, IPointerClickHandler
+    public class Button : Selectable
     {
         [Serializable]
         public class ButtonClickedEvent : UnityEvent
@@ -55,18 +25,9 @@ namespace UnityEngine.UI
             get { return m_OnClick; }
             set { m_OnClick = value; }
         }
-
-        public void OnPointerClick(PointerEventData eventData)
-        {
-            if (!IsActive() || !IsInteractable())
-            {
-                return;
-            }
-            m_OnClick.Invoke();
-        }
     }
 
-    public class Toggle : Selectable, IPointerClickHandler
+    public class Toggle : Selectable
     {
         public class ToggleEvent : UnityEvent<bool>
         {
@@ -98,15 +59,6 @@ namespace UnityEngine.UI
                 m_IsOn = value;
                 m_OnValueChanged.Invoke(value);
             }
-        }
-
-        public void OnPointerClick(PointerEventData eventData)
-        {
-            if (!IsActive() || !IsInteractable())
-            {
-                return;
-            }
-            isOn = !isOn;
         }
     }
 

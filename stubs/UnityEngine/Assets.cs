@@ -110,11 +110,6 @@ namespace UnityEngine
             floats[name] = value;
         }
 
-        public float GetFloat(string name)
-        {
-            return floats.TryGetValue(name, out float v) ? v : 0f;
-        }
-
         public void SetVector(string name, Vector4 value)
         {
             vectors[name] = value;

@@ -52,11 +52,6 @@ namespace UnityEngine
         {
             return go.GetComponentsInChildren<T>(includeInactive);
         }
-
-        public T GetComponentInParent<T>(bool includeInactive = false)
-        {
-            return go.GetComponentInParent<T>(includeInactive);
-        }
     }
 
     public class Behaviour : Component

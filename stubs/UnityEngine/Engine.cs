@@ -715,17 +715,5 @@ namespace UnityEngine
                 }
             }
         }
-
-        internal static bool IsInvoking(MonoBehaviour owner, string name)
-        {
-            foreach (InvokeEntry e in invokes)
-            {
-                if (!e.cancelled && ReferenceEquals(e.owner, owner) && (name == null || e.name == name))
-                {
-                    return true;
-                }
-            }
-            return false;
-        }
     }
 }

@@ -153,22 +153,6 @@ namespace UnityEngine
             return list.ToArray();
         }
 
-        public T GetComponentInParent<T>(bool includeInactive = false)
-        {
-            for (Transform t = transform; t != null; t = t.parentT)
-            {
-                if (includeInactive || t.go.activeInHierarchy)
-                {
-                    T found = t.go.GetComponent<T>();
-                    if (found != null)
-                    {
-                        return found;
-                    }
-                }
-            }
-            return default;
-        }
-
         static bool Collect<T>(GameObject go, bool active, bool includeInactive, List<T> list, bool firstOnly)
         {
             if (!active && !includeInactive)

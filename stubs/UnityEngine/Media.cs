@@ -10,8 +10,6 @@ namespace UnityEngine
         public AudioClip clip;
         public bool loop;
         public bool playOnAwake = true;
-        public float volume = 1f;
-        public bool mute;
 
         private bool playing;
         private float startTime;

@@ -66,14 +66,6 @@ namespace UnityEngine
             }
         }
 
-        public static void DestroyImmediate(Object obj)
-        {
-            if (Destroyable(obj))
-            {
-                Engine.DestroyNow(obj);
-            }
-        }
-
         // Live, and not a prefab (destroying assets is refused, as in Unity).
         static bool Destroyable(Object obj)
         {

@@ -75,8 +75,6 @@ namespace UnityEngine
         public Vector3 point { get; internal set; }
         public float distance { get; internal set; }
 
-        public Rigidbody rigidbody => collider != null ? collider.attachedRigidbody : null;
-
         // The Rigidbody's transform where the collider is part of one, else the collider's.
         public Transform transform
         {

@@ -120,11 +120,6 @@ namespace UnityEngine
             position = position + TransformDirection(translation);
         }
 
-        public void Rotate(Vector3 eulers)
-        {
-            localRotation = localRot * Quaternion.Euler(eulers);
-        }
-
         public Transform parent
         {
             get { return parentT; }
