@@ -61,7 +61,11 @@ public class HouseRaceTests : GameTest
         Click("xZpanel/bg/row0/addBtn");
         Click("xZpanel/beginBtn");
         Assert.Equal("0 1 0", TextAt("carInfo/car0/Integral"));
-        Wait(17.2f);
+        var tyre = page.GetComponentInChildren<Tires>().transform;
+        float angle = tyre.localEulerAngles.z;
+        Wait(0.1f);
+        Assert.NotEqual(angle, tyre.localEulerAngles.z);
+        Wait(17.1f);
         Assert.True(page.winPanel.gameObject.activeSelf);
         Assert.Equal("获得          + 0.20元", TextAt("winPanel/Score"));
         Assert.Equal(0.2f, Data.Hb, 3);
