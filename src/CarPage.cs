@@ -67,8 +67,8 @@ public class CarPage : BasePanel
                         () =>
                         {
                             GameManager.Instance.data.Cars[i] = true;
-                            UpdateUI(i);
                             GameManager.Instance.data.NowCar = i;
+                            InitUI();
                             ShowSeletCar();
                         }, null, null);
                 });
@@ -81,7 +81,7 @@ public class CarPage : BasePanel
                     // and levelCostMoney 50, going from level 0 to level 1 (nLevel 1) costs 100,
                     // and the next upgrade (nLevel 2) costs 150.
                     var cost = data.initCost + data.levelCostMoney * (nLevel - 1);
-                    var isMax = GameManager.hbDataManager.isMaxLevel(i);
+                    var isMax = GameManager.hbDataManager.isMaxLevel(index);
                     // On a locked car this branch unlocks by deducting the cost, with no balance
                     // check, so Coin can go below zero.
                     if (!GameManager.Instance.data.Cars[i])
@@ -419,9 +419,8 @@ public class CarPage : BasePanel
                     new Vector2(t1.transform.Find("Text").GetComponent<RectTransform>().anchoredPosition.x, 18);
                 var cast = data.initCost + data.levelCostMoney * (nLevel - 1);
                 t1.transform.Find("CoinText").GetComponent<Text>().text = cast.ToString();
-                // Strictly greater, so a balance exactly equal to the cost leaves the button
-                // disabled even though the click handler would accept it.
-                t1.interactable = GameManager.Instance.data.Coin > cast;
+                t1.interactable = GameManager.Instance.data.Coin >= cast;
+                t2.interactable = true;
                 t2.GetComponentInChildren<Text>().text = "免费升级";
                 t2.GetComponent<RectTransform>().anchoredPosition = new Vector2(198.9f, -73.7f);
                 t1.gameObject.SetActive(true);

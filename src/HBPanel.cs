@@ -81,8 +81,7 @@ public class HBPanel : BasePanel
         if (isWin)
         {
             LoadScene.Instance.ClaenLevel();
-            // phoneNum must not be empty here; index 0 throws on an empty list.
-            if (GameManager.Instance.data.phoneNum[0] == GameManager.Instance.data.Level)
+            if (GameManager.Instance.data.phoneNum.Count > 0 && GameManager.Instance.data.phoneNum[0] == GameManager.Instance.data.Level)
             {
                 UIManager.Instance.PushPanel(UIPanelType.GETPHONE_PANEL,true);
                 return;

@@ -620,7 +620,8 @@ public class HomePage : BasePanel
 
         // Counts remaining levels including the current one: with phoneNum[0] = 10 and Level 7, it
         // shows 4. Past the goal the number goes zero or below.
-        phoneText.text = "再通过<size=50><color=#F51D1D>" + (GameManager.Instance.data.phoneNum[0] - GameManager.Instance.data.Level + 1) + "</color></size>关可获取手机碎片";
+        if (GameManager.Instance.data.phoneNum.Count > 0)
+            phoneText.text = "再通过<size=50><color=#F51D1D>" + (GameManager.Instance.data.phoneNum[0] - GameManager.Instance.data.Level + 1) + "</color></size>关可获取手机碎片";
 
         cashTipText.text = GameManager.Instance.data.isGetMoney ? "完成任务可提现" :
             (GameManager.Instance.data.Level >= 5 ? "可立即提现" : "还差" + (5 - GameManager.Instance.data.Level) + "关可提现");

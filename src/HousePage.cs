@@ -140,13 +140,8 @@ public class HousePage : BasePanel
         }
 
         Debug.Log(int.Parse(hData.lastTime.Split('/')[2]));
-        // Only the minute and second fields of the stamp are read here, so elapsed time is
-        // measured within the hour. For example, stamp 10:20 and now 12:05 give 620 and 725, which
-        // is 105 seconds elapsed.
-        var timeBaiSecond = int.Parse(hData.lastTime.Split('/')[2]) * 60 + int.Parse(hData.lastTime.Split('/')[3]);
-        var timeBaiSecond2 = DateTime.Now.Minute * 60 + DateTime.Now.Second;
-        Debug.Log(timeBaiSecond + "www" + timeBaiSecond2);
-        var timeSubSecond = timeBaiSecond2 - timeBaiSecond;
+        // Elapsed time counts from the stamp's day, hour, minute and second.
+        var timeSubSecond = GetPassSecond(hData.lastTime);
         var timeSubMinute = timeSubSecond / 60;
         var timeSubHaomiao = timeSubSecond % 60;
         Debug.Log(timeSubMinute + "mmss" + timeSubHaomiao);
@@ -329,8 +324,35 @@ public class HousePage : BasePanel
         hbCoinText.text = GameManager.Instance.data.Money.ToString("f2");
     }
 
+    /// <summary>
+    /// Each built house's tip fills over the 300 seconds after its last collection.
+    /// </summary>
     private void InitTip()
     {
+        for (var i = 0; i < 4; i++)
+        {
+            var hData = GameManager.Instance.houseData.hDatas[i];
+            if (hData.houseLevelNum < 0)
+            {
+                continue;
+            }
+
+            var fill = string.IsNullOrEmpty(hData.lastTime) ? 1 : Mathf.Clamp01(GetPassSecond(hData.lastTime) / 300f);
+            var img = tipTrans.GetChild(i).GetChild(0).GetComponent<Image>();
+            img.fillAmount = fill;
+            img.DOFillAmount(1, 300 * (1 - fill)).SetEase(Ease.Linear);
+        }
+    }
+
+    /// <summary>
+    /// Seconds since a "day/hour/minute/second" stamp.
+    /// </summary>
+    private int GetPassSecond(string lastTime)
+    {
+        var t = lastTime.Split('/');
+        var now = DateTime.Now;
+        return (((now.Day - int.Parse(t[0])) * 24 + now.Hour - int.Parse(t[1])) * 60 + now.Minute - int.Parse(t[2])) * 60 +
+               now.Second - int.Parse(t[3]);
     }
 
     /// <summary>
@@ -445,12 +467,12 @@ public class HousePage : BasePanel
     // 返回首页
     private void BackToHomePage()
     {
-        UIManager.Instance.PushPanel(UIPanelType.HOME_PAGE, false);
         // Setting the scale to zero hides the house scene without deactivating it. The house
         // camera is then swapped for the main camera.
         HouseScene.Instance.transform.localScale = Vector3.zero;
         HouseCamra.houseCamera.transform.parent.gameObject.SetActive(false);
         GameManager.Instance.mainCamera.gameObject.SetActive(true);
+        UIManager.Instance.PushPanel(UIPanelType.HOME_PAGE, false);
     }
 
     public int nowHouse;

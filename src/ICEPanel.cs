@@ -194,7 +194,7 @@ public class ICEPanel : BasePanel
         if (isWin)
         {
             LoadScene.Instance.ClaenLevel();
-            if (GameManager.Instance.data.phoneNum[0] == GameManager.Instance.data.Level)
+            if (GameManager.Instance.data.phoneNum.Count > 0 && GameManager.Instance.data.phoneNum[0] == GameManager.Instance.data.Level)
             {
                 UIManager.Instance.PushPanel(UIPanelType.GETPHONE_PANEL, true);
                 return;

@@ -56,7 +56,7 @@ public class RacingCar : MonoBehaviour
         {
             //第一次暂停
             step++;
-            SingleMonoBehaviour<TimerManager>.Instance.AddTimer("开始", new Timer("开始", GetTime(i), () =>
+            SingleMonoBehaviour<TimerManager>.Instance.AddTimer("开始" + name, new Timer("开始" + name, GetTime(i), () =>
             {
             }, () =>
             {

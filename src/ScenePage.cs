@@ -76,6 +76,7 @@ public class ScenePage : BasePanel
             popupPanle.SetActive(false);
           // index is the card last set by the reward button before the popup opened.
           GameManager.Instance.data.houseMoneyGet[index] = true;
+            GameManager.Instance.data.HbCoin += GameManager.hbDataManager.sceneData[index].getHbNum;
             InitUI();
             StartCoroutine(GetHBCoinFun());
         });
@@ -86,6 +87,7 @@ public class ScenePage : BasePanel
             {
                 popupPanle.SetActive(false);
                 GameManager.Instance.data.houseMoneyGet[index] = true;
+                GameManager.Instance.data.HbCoin += GameManager.hbDataManager.sceneData[index].getHbNum * 2;
                 InitUI();
                 StartCoroutine(GetHBCoinFun());
             },()=> { },()=> { });
@@ -150,6 +152,7 @@ public class ScenePage : BasePanel
         sceneTrans.GetChild(0).GetChild(0).gameObject.SetActive(!isNowLock);
         // Child 1 marks the currently selected scene.
         sceneTrans.GetChild(1).gameObject.SetActive(index == GameManager.Instance.data.NowHouse);
+        sceneTrans.GetChild(2).gameObject.SetActive(!isNowLock && !GameManager.Instance.data.houseMoneyGet[index]);
         sceneTrans.GetChild(2).GetChild(2).GetComponent<Text>().text = GameManager.hbDataManager.sceneData[index].getHbNum.ToString() + "元";
         sceneTrans.GetChild(3).gameObject.SetActive(isNowLock);
         if(GameManager.hbDataManager.sceneData[index].locklevel != 200)

@@ -5,7 +5,6 @@ using System;
 /// </summary>
 public class Timer
 {
-    public string Key;
     public float Duration;
 
     private float leftTime;
@@ -33,7 +32,6 @@ public class Timer
 
     public Timer(string key, float duration, Action onStart, Action onComplete, Action onUpdate)
     {
-        Key = key;
         Duration = duration;
         leftTime = duration;
         this.onStart = onStart;

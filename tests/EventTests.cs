@@ -120,6 +120,8 @@ public class EventTests : GameTest
         Click("hbs/hb(Clone)");
         Assert.False(envelope.GetComponent<Image>().enabled);
         Assert.Equal("已经接到1个红包", TextAt("gamePage/count"));
+        Click("hbs/hb(Clone)");
+        Assert.Equal("已经接到2个红包", TextAt("gamePage/count"));
 
         float coins = Data.HbCoin;
         Wait(9.5f);

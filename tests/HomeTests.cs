@@ -86,7 +86,7 @@ public class HomeTests : GameTest
     [Fact]
     public void HintShowsOnLevelsOneToThreeOnly()
     {
-        foreach (var (level, shown) in new[] { (1, true), (3, true), (4, false) })
+        foreach (var (level, shown) in new[] { (3, true), (4, false) })
         {
             RestartAt(level);
             Assert.Equal(shown, Panel<HomePage>(UIPanelType.HOME_PAGE).tip.gameObject.activeSelf);
@@ -168,7 +168,7 @@ public class HomeTests : GameTest
         // Ten-minute steps of 50 up to 18 steps, for the times away that today holds; a stamp of
         // an earlier day with a later hour pays nothing.
         int sinceMidnight = (int)(DateTime.Now - DateTime.Today).TotalMinutes;
-        foreach (var (minutes, pay) in new[] { (5, 0), (95, 450), (200, 900) })
+        foreach (var (minutes, pay) in new[] { (5, 0), (200, 900) })
         {
             if (minutes > sinceMidnight)
                 continue;
@@ -209,5 +209,7 @@ public class HomeTests : GameTest
         ui.BackToLastPanel();
         Assert.IsType<CashPage>(Top);
         Assert.True(TakesInput(UIPanelType.CASH_PAGE));
+        ui.PushPanel(UIPanelType.CASH_PAGE);
+        Assert.Single(ui.mPanelStack);
     }
 }

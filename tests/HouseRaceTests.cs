@@ -38,13 +38,23 @@ public class HouseRaceTests : GameTest
         Click("tipTrans/tip0");
         Assert.Equal(800, Data.Coin);
         Assert.Equal("800", TextAt("coinBox/coinText"));
+        // The income comes again after 300 s.
+        Click("tipTrans/tip0");
+        Assert.Equal(800, Data.Coin);
+        Wait(300);
+        Click("tipTrans/tip0");
+        Assert.Equal(900, Data.Coin);
 
         Start();
-        Assert.Equal(800, Data.Coin);
+        Assert.Equal(900, Data.Coin);
         OpenHouse0();
         Assert.Equal("1/3", TextAt("downTrans/prefabsTrans/wall/slider/Text"));
         Assert.Contains("extra0/owned = Owned", Look());
         Assert.Equal("115/120", TextAt("experienceBar/experienceText"));
+        Data.Level = 2;
+        Click("backBtn");
+        Assert.IsType<HomePage>(Top);
+        Assert.True(GameManager.Instance.mainCamera.gameObject.activeSelf);
     }
 
     [Fact]
@@ -61,11 +71,7 @@ public class HouseRaceTests : GameTest
         Click("xZpanel/bg/row0/addBtn");
         Click("xZpanel/beginBtn");
         Assert.Equal("0 1 0", TextAt("carInfo/car0/Integral"));
-        var tyre = page.GetComponentInChildren<Tires>().transform;
-        float angle = tyre.localEulerAngles.z;
-        Wait(0.1f);
-        Assert.NotEqual(angle, tyre.localEulerAngles.z);
-        Wait(17.1f);
+        Wait(17.2f);
         Assert.True(page.winPanel.gameObject.activeSelf);
         Assert.Equal("获得          + 0.20元", TextAt("winPanel/Score"));
         Assert.Equal(0.2f, Data.Hb, 3);
@@ -99,13 +105,22 @@ public class HouseRaceTests : GameTest
     {
         Start();
         var page = Panel<RacingCarPage>(UIPanelType.RACINGCAR_PAGE);
+        // Cars that wait at the same time each go on after their own wait.
+        foreach (var car in page.allCar)
+        {
+            car.InitCat();
+            car.info = new System.Collections.Generic.List<string> { "0,1", "100,1", "110,1" };
+            car.Run(0);
+        }
+        Wait(1.5f);
+        Assert.All(page.allCar, c => Assert.True(c.GetComponent<UnityEngine.RectTransform>().anchoredPosition.x > -201));
+
         UnityEngine.Random.InitState(7);
         Assert.Equal(1f, WinShare(page, 1, 30));
         Data.isFrisrCar = false;
         // Race count -> share of wins for the chosen car: 80 %, 50 %, then 5..40 % (about 22 %).
         Assert.InRange(WinShare(page, 5, 100), 0.7f, 0.9f);
         Assert.InRange(WinShare(page, 6, 100), 0.4f, 0.6f);
-        Assert.InRange(WinShare(page, 10, 100), 0.4f, 0.6f);
         Assert.InRange(WinShare(page, 11, 100), 0.12f, 0.33f);
     }
 

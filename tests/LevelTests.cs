@@ -113,6 +113,8 @@ public class LevelTests : GameTest
         Assert.IsType<TreasurePage>(Top);
         Assert.Equal(3, Data.Level);
 
+        // Level 5 is the last reward left on the schedule.
+        Data.phoneNum.RemoveRange(1, Data.phoneNum.Count - 1);
         Load(5);
         Win();
         Click("Popup/closePanel/openBtn");
@@ -120,10 +122,14 @@ public class LevelTests : GameTest
         Assert.IsType<GetPhonePanel>(Top);
         int cards = Data.phoneCards;
         Assert.Equal("华为mate40 Pro 碎片 x" + cards, TextAt("ms"));
-        Assert.Equal(15, Data.phoneNum[0]);
         Click("getBtn");
+        Assert.Empty(Data.phoneNum);
         Assert.IsType<HomePage>(Top);
         Assert.Equal(6, Data.Level);
+        Win();
+        Click("Popup/closePanel/openBtn");
+        Click("Popup/openPanel/Exit2");
+        Assert.IsType<TreasurePage>(Top);
     }
 
     [Fact]
@@ -242,7 +248,6 @@ public class LevelTests : GameTest
     public void EnvelopeAmountsFollowTheOpenedCountThenTheBalanceBands()
     {
         Start();
-        UnityEngine.Random.InitState(7);
         float[] fixedAmounts = { 18.88f, 10.88f, 6.66f, 3.88f, 2.88f };
         Data.HbCoin = 50;
         for (int times = 2; times <= 6; times++)

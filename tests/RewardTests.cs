@@ -19,6 +19,19 @@ public class RewardTests : GameTest
         return (z % 360 + 360) % 360;
     }
 
+    /// <summary>
+    /// Opens the wheel at level 2 past the first-spin guide with these tickets; with 90 phone
+    /// cards every spin lands on the envelope, slot 5.
+    /// </summary>
+    private void OpenWheel(int tickets)
+    {
+        StartAt(2);
+        Data.firstTurntable = 0;
+        Data.phoneCards = 90;
+        Data.TurntableNum = tickets;
+        Click("turntableBtn");
+    }
+
     [Fact]
     public void SignInCreditsTheDayAndKeepsIt()
     {
@@ -79,11 +92,7 @@ public class RewardTests : GameTest
     [Fact]
     public void SingleSpinsPayAndStopOnTheSlotTheyPay()
     {
-        StartAt(2);
-        // Past the first-spin guide and with 90 phone cards, every spin lands on the envelope, slot 5.
-        Data.firstTurntable = 0;
-        Data.phoneCards = 90;
-        Click("turntableBtn");
+        OpenWheel(2);
         Assert.Equal("2", TextAt("lastTurntableText"));
         for (int spin = 1; spin <= 2; spin++)
         {
@@ -102,11 +111,7 @@ public class RewardTests : GameTest
     [Fact]
     public void TripleSpinPaysItsThreePrizesAndDoubles()
     {
-        StartAt(2);
-        Data.firstTurntable = 0;
-        Data.phoneCards = 90;
-        Data.TurntableNum = 3;
-        Click("turntableBtn");
+        OpenWheel(3);
         float before = Data.HbCoin;
         Click("threeTime");
         Assert.Equal(0, Data.TurntableNum);
@@ -130,11 +135,7 @@ public class RewardTests : GameTest
     [Fact]
     public void SpinTicketsComeByAdAndTheTripleSpinNeedsThree()
     {
-        StartAt(2);
-        Data.firstTurntable = 0;
-        Data.phoneCards = 90;
-        Data.TurntableNum = 0;
-        Click("turntableBtn");
+        OpenWheel(0);
         Click("threeTime");
         Assert.True(Shown("getTurntablePanle"));
         Assert.Equal(0, Data.TurntableNum);

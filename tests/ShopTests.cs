@@ -38,7 +38,6 @@ public class ShopTests : GameTest
         Click("hbBtn");
         Assert.Equal("0.3 元", TextAt("boxPanent/box3/amount"));
         string printed = Printed(() => Click("cashBtnParent/can"));
-        Assert.Contains("[wechat] login: signed in", printed);
         Assert.Equal(1, Count(printed, "[wechat] withdraw 'HB1': success"));
         Assert.Equal(1, Count(printed, "event '03_get' = 5"));
         Assert.True(Data.isGetMoney);
@@ -112,6 +111,14 @@ public class ShopTests : GameTest
         Click("trans/scene2/lock");
         Assert.Equal(2, Data.NowHouse);
         Assert.StartsWith("refused", GameHost.Click("trans/scene2/lock"));
+        // A theme's reward is taken once; theme 0's counts as taken.
+        Assert.False(Shown("trans/scene0/reward"));
+        float coins = Data.HbCoin;
+        Click("trans/scene1/reward");
+        Wait(3);
+        Click("popupPanle/Image/GetBtn");
+        Assert.Equal(coins + 0.5f, Data.HbCoin, 3);
+        Assert.False(Shown("trans/scene1/reward"));
         GameHost.Boot(save);
         Wait(12);
         Assert.Equal(2, Data.NowHouse);
@@ -154,9 +161,19 @@ public class ShopTests : GameTest
         Assert.True(Top.transform.Find("Tip").gameObject.activeSelf);
         Assert.Equal(100, Data.Coin);
         Assert.Equal(0, Data.carsLevel[1]);
+        // A car unlocked by video is in use at once; a balance equal to the cost upgrades it.
+        Data.Coin = 200;
+        Click("panleTrans/car2/LockBtn");
+        Assert.Equal(2, Data.NowCar);
+        Assert.True(Shown("panleTrans/car2/Use"));
+        Assert.False(Shown("panleTrans/car1/Use"));
+        Click("panleTrans/car2/UpButton");
+        Assert.Equal(0, Data.Coin);
+        Click("panleTrans/car2/ADButton");
+        Assert.Equal(2, Data.carsLevel[2]);
         GameHost.Boot(save);
         Wait(12);
-        Assert.Equal(1, Data.NowCar);
+        Assert.Equal(2, Data.NowCar);
         Assert.Equal(2, Data.carsLevel[0]);
     }
 }

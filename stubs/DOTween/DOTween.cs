@@ -14,11 +14,10 @@ namespace DG.Tweening.Core
 
 namespace DG.Tweening.Plugins.Options
 {
-    /// <summary>How a path tween builds its curve (the mode only steers orientation in DOTween, unused here).</summary>
+    /// <summary>How a path tween builds its curve.</summary>
     public struct PathOptions
     {
         public PathType pathType;
-        public PathMode mode;
         public int resolution;
     }
 }

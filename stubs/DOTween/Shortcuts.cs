@@ -1,5 +1,5 @@
 // Replaces DOTween's shortcut extensions (DOTween is not served by any package registry): the
-// DOMove/DORotate/DOScale/DOPath/DOAnchorPos/DOFade/DOColor/DOVector calls the game makes.
+// DOMove/DORotate/DOScale/DOPath/DOAnchorPos/DOFade/DOFillAmount/DOColor/DOVector calls the game makes.
 using System;
 using System.Collections.Generic;
 using DG.Tweening.Plugins.Options;
@@ -45,14 +45,14 @@ namespace DG.Tweening
         public static Tweener DOPath(this Transform t, Vector3[] path, float duration, PathType pathType = PathType.Linear,
             PathMode pathMode = PathMode.Full3D, int resolution = 10)
         {
-            PathOptions options = new PathOptions { pathType = pathType, mode = pathMode, resolution = resolution };
+            PathOptions options = new PathOptions { pathType = pathType, resolution = resolution };
             return Path(t, duration, () => t.position, v => t.position = v, path, options);
         }
 
         public static Tweener DOLocalPath(this Transform t, Vector3[] path, float duration, PathType pathType = PathType.Linear,
             PathMode pathMode = PathMode.Full3D, int resolution = 10)
         {
-            PathOptions options = new PathOptions { pathType = pathType, mode = pathMode, resolution = resolution };
+            PathOptions options = new PathOptions { pathType = pathType, resolution = resolution };
             return Path(t, duration, () => t.localPosition, v => t.localPosition = v, path, options);
         }
 
@@ -99,27 +99,27 @@ namespace DG.Tweening
 
         // ---- RectTransform ----
 
+        /// <summary>Every call passes snapping false: the position is not rounded.</summary>
         public static Tweener DOAnchorPos(this RectTransform t, Vector2 endValue, float duration, bool snapping = false)
         {
             Vector2 start = default;
             return DOTween.Add(new Tweener
             {
                 begin = () => start = t.anchoredPosition,
-                apply = p => t.anchoredPosition = new Vector2(Snap(Lerp(start.x, endValue.x, p), snapping),
-                    Snap(Lerp(start.y, endValue.y, p), snapping))
+                apply = p => t.anchoredPosition = new Vector2(Lerp(start.x, endValue.x, p), Lerp(start.y, endValue.y, p))
             }, t, duration);
         }
 
-        public static Tweener DOAnchorPosX(this RectTransform t, float endValue, float duration, bool snapping = false)
+        public static Tweener DOAnchorPosX(this RectTransform t, float endValue, float duration)
         {
             return Float(t, duration, () => t.anchoredPosition.x,
-                x => t.anchoredPosition = new Vector2(Snap(x, snapping), t.anchoredPosition.y), endValue);
+                x => t.anchoredPosition = new Vector2(x, t.anchoredPosition.y), endValue);
         }
 
-        public static Tweener DOAnchorPosY(this RectTransform t, float endValue, float duration, bool snapping = false)
+        public static Tweener DOAnchorPosY(this RectTransform t, float endValue, float duration)
         {
             return Float(t, duration, () => t.anchoredPosition.y,
-                y => t.anchoredPosition = new Vector2(t.anchoredPosition.x, Snap(y, snapping)), endValue);
+                y => t.anchoredPosition = new Vector2(t.anchoredPosition.x, y), endValue);
         }
 
         // ---- UI and materials ----
@@ -127,6 +127,11 @@ namespace DG.Tweening
         public static Tweener DOFade(this CanvasGroup g, float endValue, float duration)
         {
             return Float(g, duration, () => g.alpha, a => g.alpha = a, endValue);
+        }
+
+        public static Tweener DOFillAmount(this Image i, float endValue, float duration)
+        {
+            return Float(i, duration, () => i.fillAmount, f => i.fillAmount = f, endValue);
         }
 
         /// <summary>Fades a Text's or Image's color alpha.</summary>
@@ -165,11 +170,6 @@ namespace DG.Tweening
         static float Lerp(float a, float b, float p)
         {
             return a + (b - a) * p;
-        }
-
-        static float Snap(float v, bool snapping)
-        {
-            return snapping ? MathF.Round(v) : v;
         }
 
         static Tweener Float(object target, float duration, Func<float> get, Action<float> set, float end)

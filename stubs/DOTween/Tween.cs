@@ -128,19 +128,6 @@ namespace DG.Tweening
             }
         }
 
-        /// <summary>Jumps to the end of the last loop (or of the current one when endless) and completes.</summary>
-        internal void Finish()
-        {
-            if (!started)
-            {
-                started = true;
-                Begin();
-                onStart?.Invoke();
-            }
-            int last = loops >= 0 ? Math.Max(loops, 1) - 1 : completedLoops;
-            Apply(EasedProgress(last, 1f));
-            onComplete?.Invoke();
-        }
     }
 
     /// <summary>A tween that changes one value of its target through the given delegates.</summary>
@@ -259,18 +246,14 @@ namespace DG.Tweening
             return t;
         }
 
-        /// <summary>Stops the tween for good; with complete it first jumps to the end and runs OnComplete.</summary>
-        public static void Kill(this Tween t, bool complete = false)
+        /// <summary>Stops the tween for good.</summary>
+        public static void Kill(this Tween t)
         {
             if (t == null || t.killed)
             {
                 return;
             }
             DOTween.Remove(t);
-            if (complete && !t.TargetDestroyed)
-            {
-                t.Finish();
-            }
         }
 
         public static void Pause(this Tween t)

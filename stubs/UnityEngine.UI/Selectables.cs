@@ -64,28 +64,16 @@ namespace UnityEngine.UI
 
     public class InputField : Selectable
     {
-        /// <summary>
-        /// The Text that shows what was typed (a child of the field).
-        /// </summary>
-        public Text textComponent;
-
         [SerializeField]
         private string m_Text = "";
 
         /// <summary>
-        /// What is typed in the field; setting it also shows it in textComponent.
+        /// What is typed in the field.
         /// </summary>
         public string text
         {
             get { return m_Text; }
-            set
-            {
-                m_Text = value ?? "";
-                if (textComponent != null)
-                {
-                    textComponent.text = m_Text;
-                }
-            }
+            set { m_Text = value ?? ""; }
         }
     }
 }

@@ -11,17 +11,12 @@ namespace UnityEngine
         internal readonly List<Component> components = new List<Component>();
         internal bool activeSelfField = true;
         internal bool isAsset;
-        internal bool dontDestroyOnLoad;
 
         public string tag = "Untagged";
 
-        public GameObject(string name, params Type[] components) : this(name, false)
+        public GameObject(string name) : this(name, false)
         {
             Engine.AddRoot(transform);
-            foreach (Type t in components)
-            {
-                AddComponent(t);
-            }
         }
 
         GameObject(string name, bool asset)
@@ -78,11 +73,6 @@ namespace UnityEngine
             bool wasActive = activeInHierarchy;
             activeSelfField = value;
             Engine.ActiveChanged(this, wasActive);
-        }
-
-        public bool CompareTag(string tag)
-        {
-            return this.tag == tag;
         }
 
         public T AddComponent<T>() where T : Component
@@ -180,29 +170,12 @@ namespace UnityEngine
             return false;
         }
 
-        // Finds an active scene object by name, or by path ("a/b", "/root/b").
+        // Finds an active scene object by its name (a bare name, not a path).
         public static GameObject Find(string name)
         {
-            bool rooted = name.StartsWith("/");
-            string[] parts = name.Split('/', StringSplitOptions.RemoveEmptyEntries);
-            if (parts.Length == 0)
-            {
-                return null;
-            }
             foreach (GameObject go in Engine.SceneObjects())
             {
-                if (go.name != parts[parts.Length - 1] || !go.activeInHierarchy)
-                {
-                    continue;
-                }
-                Transform t = go.transform;
-                int i = parts.Length - 2;
-                while (i >= 0 && t.parentT != null && t.parentT.go.name == parts[i])
-                {
-                    t = t.parentT;
-                    i--;
-                }
-                if (i < 0 && (!rooted || t.parentT == null))
+                if (go.name == name && go.activeInHierarchy)
                 {
                     return go;
                 }

@@ -66,7 +66,6 @@ namespace UnityEngine
     public class Rigidbody : Component
     {
         public bool isKinematic;
-        public bool useGravity = true;
     }
 
     public struct RaycastHit
@@ -104,17 +103,12 @@ namespace UnityEngine
         private static List<Pair> lastPairs = new List<Pair>();
         private static GameObject mouseTarget;
 
+        // The nearest hit.
         public static bool Raycast(Ray ray, out RaycastHit hitInfo)
-        {
-            return Raycast(ray, out hitInfo, float.PositiveInfinity);
-        }
-
-        // The nearest hit within maxDistance.
-        public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance)
         {
             hitInfo = default;
             bool found = false;
-            foreach (RaycastHit hit in CastAll(ray, maxDistance))
+            foreach (RaycastHit hit in CastAll(ray))
             {
                 if (!found || hit.distance < hitInfo.distance)
                 {
@@ -127,12 +121,12 @@ namespace UnityEngine
 
         public static RaycastHit[] RaycastAll(Ray ray)
         {
-            return CastAll(ray, float.PositiveInfinity).ToArray();
+            return CastAll(ray).ToArray();
         }
 
         // Triggers are hit too; disabled colliders, inactive objects and boxes that contain the
         // ray's origin are skipped.
-        private static List<RaycastHit> CastAll(Ray ray, float maxDistance)
+        private static List<RaycastHit> CastAll(Ray ray)
         {
             var hits = new List<RaycastHit>();
             Vector3 o = ray.origin;
@@ -147,7 +141,7 @@ namespace UnityEngine
                 {
                     continue;
                 }
-                if (IntersectSlabs(o, d, min, max, out float enter) && enter <= maxDistance)
+                if (IntersectSlabs(o, d, min, max, out float enter))
                 {
                     hits.Add(new RaycastHit { collider = col, point = o + d * enter, distance = enter });
                 }

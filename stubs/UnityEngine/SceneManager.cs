@@ -1,6 +1,6 @@
 // Stand-in for Unity's SceneManager (the engine is not here): the host registers each scene as code that
-// builds it; LoadScene destroys the roots not kept with DontDestroyOnLoad, then builds the scene (at the end
-// of the frame when called during one, at once otherwise).
+// builds it; LoadScene destroys every root object, then builds the scene (at the end of the frame when
+// called during one, at once otherwise).
 using System;
 using System.Collections.Generic;
 
@@ -9,30 +9,18 @@ namespace UnityEngine.SceneManagement
     public static class SceneManager
     {
         static readonly Dictionary<int, Action> byIndex = new Dictionary<int, Action>();
-        static readonly Dictionary<string, Action> byName = new Dictionary<string, Action>();
         static Action pending;
 
-        public static void Register(int buildIndex, string name, Action build)
+        public static void Register(int buildIndex, Action build)
         {
             byIndex[buildIndex] = build;
-            byName[name] = build;
         }
 
         public static void LoadScene(int sceneBuildIndex)
         {
-            Load(byIndex.TryGetValue(sceneBuildIndex, out Action build) ? build : null, sceneBuildIndex.ToString());
-        }
-
-        public static void LoadScene(string sceneName)
-        {
-            Load(byName.TryGetValue(sceneName, out Action build) ? build : null, sceneName);
-        }
-
-        static void Load(Action build, string which)
-        {
-            if (build == null)
+            if (!byIndex.TryGetValue(sceneBuildIndex, out Action build))
             {
-                Debug.LogError("Scene '" + which + "' couldn't be loaded: it is not registered");
+                Debug.LogError("Scene '" + sceneBuildIndex + "' couldn't be loaded: it is not registered");
                 return;
             }
             if (Engine.inFrame)
