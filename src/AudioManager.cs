@@ -106,6 +106,10 @@ public class AudioManager : MonoBehaviour
 
     public void PlaCarDrift()
     {
+        if (!GameManager.Instance.data.IsSound)
+        {
+            return;
+        }
         audioSources[6].PlayOneShot(carDriftClip, 1f);
 
     }

@@ -483,12 +483,13 @@ public int AllCaiShenNum;
             {
                 if (!consecutiveDays.Contains(DateTime.Now.Month * 100 + DateTime.Now.Day))
                 {
-                    if (consecutiveDays.Count > 1)
+                    if (consecutiveDays.Count > 0)
                     {
                         int date = consecutiveDays[consecutiveDays.Count - 1];
 
-                        TimeSpan ts2 = new TimeSpan(date / 100, date % 100, 0);
-                        TimeSpan now2 = new TimeSpan(DateTime.Now.Month, DateTime.Now.Day, DateTime.Now.Hour);
+                        // The stamp has no year: a month and day after today's fall in last year.
+                        DateTime ts2 = new DateTime(DateTime.Now.Year - (date > DateTime.Now.Month * 100 + DateTime.Now.Day ? 1 : 0), date / 100, date % 100);
+                        DateTime now2 = DateTime.Now.Date;
                     TimeSpan  dValue = now2.Subtract(ts2);
                         if (dValue.Days > 1)
                         {
@@ -685,8 +686,7 @@ public int AllCaiShenNum;
 
         set
         {
-            hbCoin = value;
-            if (money <= 98f)
+            if (Money <= 98f)
             {
                 hbCoin = value;
               
@@ -705,7 +705,7 @@ public int AllCaiShenNum;
 
         set
         {
-            hb = value;if (money <= 98f)
+            if (Money <= 98f)
             {
                 hb = value;
 
@@ -900,7 +900,7 @@ public int AllCaiShenNum;
     public void CheckNewDayUpdateData()
     {
         string[] dateFrist= this.dayTime.Split(new char[]{'/'});
-        if (DateTime.Now.Month>int.Parse(dateFrist[0])|| (DateTime.Now.Month == int.Parse(dateFrist[0])&&int.Parse(dateFrist[1])<DateTime.Now.Day))
+        if (this.dayTime != DateTime.Now.Month + "/" + DateTime.Now.Day)
         {
             Debug.Log(dateFrist);
             Lottery = 3;

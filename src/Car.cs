@@ -443,13 +443,13 @@ public class Car : MonoBehaviour
     {
         List<Car> cars = new List<Car>();
 
-        hits.ToList().ForEach(hit =>
+        hits.OrderBy(hit => hit.distance).ToList().ForEach(hit =>
         {
             if (hit.transform.GetComponent<Car>())
                 cars.Add(hit.transform.GetComponent<Car>());
         });
 
-        // Only the first car found counts, and only if it sits across this car's axis and is still
+        // Only the nearest car counts, and only if it sits across this car's axis and is still
         // parked.
         if (cars.Count != 0 && !cars[0].isInRoad && cars[0].carState != carState)
             return cars[0];

@@ -228,11 +228,12 @@ public class CarPage : BasePanel
     }
 
     /// <summary>
-    /// Credits the hbNum rolled the previous time, then shows the panel. The Get button appears
+    /// Rolls hbNum and credits it, then shows the panel with that amount. The Get button appears
     /// after 3 seconds.
     /// </summary>
     public void OpenHBCallBack()
     {
+        hbNum = GameManager.Instance.RandomHBNum() / 4f;
         GameManager.Instance.data.HbCoin += hbNum;
         closeHBPage.SetActive(false);
         panle.SetActive(true);
@@ -247,9 +248,6 @@ public class CarPage : BasePanel
                 ? (100 - (GameManager.Instance.data.HbCoin + GameManager.Instance.data.RedTaskHB +
                           GameManager.Instance.data.Hb))
                 : 0).ToString("f2") + "元可提现" ;
-        // Rolls the amount for the next open. The text below displays that new amount, not the one
-        // just credited.
-        hbNum = GameManager.Instance.RandomHBNum() / 4f;
         panle.transform.GetChild(0).GetChild(1).GetComponentInChildren<Text>().text = hbNum + "元";
     }
 

@@ -23,12 +23,12 @@ public class CarSysnPanel : BasePanel
         for (int i = 0; i < 4; i++)
         {
             numTexts[i].text = GameManager.Instance.data.components[i].ToString();
-            if (chooseNum != 0)
+            if (GameManager.Instance.data.components[i] != 0)
                 chooseNum++;
         }
 
-        // chooseNum / 4 is integer division, so the fill is 0 unless chooseNum reaches 4.
-        carProgress.Find("bg").GetComponent<Image>().fillAmount = chooseNum / 4;
+        // The fill is the share of the four components held.
+        carProgress.Find("bg").GetComponent<Image>().fillAmount = chooseNum / 4f;
     }
 
     // Start is called before the first frame update

@@ -17,9 +17,9 @@ public class CustomImage : Image
     /// </summary>
     public override Material GetModifiedMaterial(Material baseMaterial)
     {
-        // The _Toggle value is set on the material for the lock state. A change to isLock shows
-        // once the material is rebuilt.
-        var tmp = base.GetModifiedMaterial(baseMaterial);
+        // The _Toggle value is set on this image's own copy of the material for the lock state. A
+        // change to isLock shows once the material is rebuilt.
+        var tmp = new Material(base.GetModifiedMaterial(baseMaterial));
         tmp.SetFloat("_Toggle", isLock ? 1 : 0);
         return tmp;
     }

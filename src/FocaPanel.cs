@@ -245,8 +245,7 @@ public class FocaPanel : BasePanel
         for (int i = 0; i < 3; i++)
         {
             cards[i].GetComponent<RectTransform>().anchoredPosition = new Vector2(cards[i].GetComponent<RectTransform>().anchoredPosition.x, 188);
-            // A quaternion of all zeros is not the identity rotation.
-            cards[i].Find("Close").GetComponent<RectTransform>().localRotation = new Quaternion(0, 0, 0, 0);
+            cards[i].Find("Close").GetComponent<RectTransform>().localRotation = Quaternion.identity;
         }
     }
 
@@ -322,6 +321,8 @@ public class FocaPanel : BasePanel
     public override void OnExit()
     {
         base.OnExit();
+        // Stops the bob chain; the next visit starts a new one.
+        tween.Kill();
         RestoreUI();
         for (int i = 0; i < 3; i++)
         {

@@ -100,7 +100,7 @@ public class GameManager : MonoBehaviour
         Texture2D texture2D = Resources.Load<Texture2D>("Level/"+level);
 
         LoadScene.Instance.LoadLevel(texture2D);
-        randRomDownHB = UnityEngine.Random.Range(0, LoadScene.Instance.cars.Count-1);
+        randRomDownHB = UnityEngine.Random.Range(0, LoadScene.Instance.cars.Count);
      
 
 
@@ -154,13 +154,13 @@ public class GameManager : MonoBehaviour
         }
 
         BinaryFormatter bf = new BinaryFormatter();
-        FileStream file = File.Open(Application.persistentDataPath + "/Car.bin", FileMode.OpenOrCreate);
+        using FileStream file = File.Open(Application.persistentDataPath + "/Car.bin", FileMode.OpenOrCreate);
        data = ( PlayData)bf.Deserialize(file);
         file.Close();
 
        
                 BinaryFormatter bf2 = new BinaryFormatter();
-                FileStream file3 = File.Open(Application.persistentDataPath + "/House.bin", FileMode.OpenOrCreate);
+                using FileStream file3 = File.Open(Application.persistentDataPath + "/House.bin", FileMode.OpenOrCreate);
              houseData = (HouseData)bf2.Deserialize(file3);
                 file3.Close();
           

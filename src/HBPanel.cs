@@ -172,6 +172,8 @@ public class HBPanel : BasePanel
                 // shares are added; with 0.50 at x3, 1.00 is added and 1.50 shown.
                 GameManager.Instance.data.HbCoin += moeny * (multipleN - 1);
                 callback?.Invoke();
+                // Run once: ExitHB would run it again.
+                callback = null;
                 adBtn.gameObject.SetActive(false);
 
                 ExitBtn.GetComponent<RectTransform>().anchoredPosition = new Vector2(0, -306);
@@ -217,10 +219,10 @@ public class HBPanel : BasePanel
                     adBtn.GetComponent<Image>().sprite = btnSprite[0];
                     break;
                 case 3:
-                    adBtn.GetComponent<Image>().sprite = btnSprite[2];
+                    adBtn.GetComponent<Image>().sprite = btnSprite[1];
                     break;
                 case 4:
-                    adBtn.GetComponent<Image>().sprite = btnSprite[3];
+                    adBtn.GetComponent<Image>().sprite = btnSprite[2];
                     break;
             }
 

@@ -36,11 +36,10 @@ public class HBRedPage : BasePanel
 
     public void OnHBOpenClick()
     {
-        // Credits the pending hbCoinnum before drawing a new amount, so the value shown is the
-        // next reward and not the one just credited.
+        // Draws the amount, then credits it, so the value shown is the one credited.
+        hbCoinnum     = GameManager.Instance.RandomHBNum();
         GameManager.Instance.data.HbCoin += hbCoinnum;
 
-        hbCoinnum     = GameManager.Instance.RandomHBNum();
         hbPage.SetActive(false);
         openHbPage.SetActive(true);
         //hbCoinnum->余额能否提现

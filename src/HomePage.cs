@@ -332,9 +332,8 @@ public class HomePage : BasePanel
     /// </summary>
     private void CheckData()
     {
-        // The day key is "month/day" with no year, so the same date a year later is already in
-        // DaysList and the daily task reset is skipped.
-        string time = DateTime.Now.Month + "/" + DateTime.Now.Day;
+        // The day key is "year/month/day", so the same date a year later is a new day.
+        string time = DateTime.Now.Year + "/" + DateTime.Now.Month + "/" + DateTime.Now.Day;
         if (!GameManager.Instance.data.DaysList.Contains(time))
         {
             // Resets only the first three daily tasks; tasks needs at least three entries.
@@ -632,6 +631,7 @@ public class HomePage : BasePanel
             {
 
                 sigBtn.transform.GetChild(0).gameObject.SetActive(true);
+                break;
             }
             else
             {
@@ -921,9 +921,12 @@ public class HomePage : BasePanel
     /// </summary>
     public void ShowExpressionImg(bool win, Car car, Vector3 direction)
     {
-        // Returns null when every pooled image under imgTrans is active, and the next line then
-        // throws.
+        // Returns null when every pooled image under imgTrans is active; then none is shown.
         Transform tran = GetExpressionTrans();
+        if (tran == null)
+        {
+            return;
+        }
         // WorldToScreenPoint gives pixels, not viewport values. They are turned into offsets from
         // the screen centre and then scaled to the root canvas size, so the anchor is assumed to
         // be centred.

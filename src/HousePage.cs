@@ -37,6 +37,14 @@ public class HousePage : BasePanel
     public Button CloseBtn;
     private void Start()
     {
+        hbTipPos = new UnityEngine.Vector2[]
+        {
+            new(-Screen.width / 5, 0),
+            new(-Screen.width / 7, -Screen.width / 10),
+            new(-Screen.width / 9, -Screen.width / 5),
+            new(0, -Screen.width / 7),
+            new(Screen.width / 9, -Screen.width / 9),
+        };
         hbPage.transform.Find("close").GetComponent<Button>()
             .onClick.AddListener(() => { hbPage.gameObject.SetActive(false); });
         getHBCoinBtn.onClick.AddListener(() =>
@@ -152,8 +160,9 @@ public class HousePage : BasePanel
         var mm = (300 - timeSubSecond) % 60;
         tipTrans.GetChild(n).GetChild(3).GetComponentInChildren<Text>().text = "0" + m + ":" + mm;
         tipTrans.GetChild(n).GetChild(3).gameObject.SetActive(true);
-        // The alpha is set to 1 at once so that a repeated tap restarts the 3-second fade from
-        // fully visible.
+        // The earlier fade is killed and the alpha set to 1 at once, so that a repeated tap
+        // restarts the 3-second fade from fully visible.
+        tipTrans.GetChild(n).GetChild(3).GetComponent<CanvasGroup>().DOKill();
         tipTrans.GetChild(n).GetChild(3).GetComponent<CanvasGroup>().DOFade(1, 0f);
         tipTrans.GetChild(n).GetChild(3).GetComponent<CanvasGroup>().DOFade(0, 3f).OnComplete(() =>
         {
@@ -226,17 +235,11 @@ public class HousePage : BasePanel
         NoThank.gameObject.SetActive(true);
     }
     /// <summary>
-    /// These five offsets are computed once, when the object is created, from the screen size at
-    /// that moment. Each one places one of a house's envelope icons relative to the house anchor.
+    /// These five offsets are computed once, in Start, from the screen size at that moment (the
+    /// screen cannot be read while the component is constructed). Each one places one of a
+    /// house's envelope icons relative to the house anchor.
     /// </summary>
-    private UnityEngine.Vector2[] hbTipPos =
-    {
-        new(-Screen.width / 5, 0),
-        new(-Screen.width / 7, -Screen.width / 10),
-        new(-Screen.width / 9, -Screen.width / 5),
-        new(0, -Screen.width / 7),
-        new(Screen.width / 9, -Screen.width / 9),
-    };
+    private UnityEngine.Vector2[] hbTipPos;
 
     #region 等级进度条
 
@@ -287,7 +290,7 @@ public class HousePage : BasePanel
 
         // The level is the index of the first threshold the experience is still below. For
         // example, with thresholds {10, 30, 60} and 25 experience, the level is 1 and the bar
-        // shows "25/30". Above the last threshold, the level sticks at the final index.
+        // shows "25/30". At or above the last threshold, the level sticks at the final index.
         for (var i = 0; i < levelNum.Length; i++)
         {
             if (experienceTemp < levelNum[i])
@@ -296,7 +299,7 @@ public class HousePage : BasePanel
                 break;
             }
 
-            if (experienceTemp > levelNum[^1])
+            if (experienceTemp >= levelNum[^1])
             {
                 level = levelNum.Length - 1;
                 break;

@@ -31,7 +31,8 @@ public class HouseShow : MonoBehaviour
 
     void OnDisable()
     {
-        // Resetting here makes re-enabling pop in again.
+        // Killing the grow tween and resetting here makes re-enabling pop in again.
+        transform.DOKill();
         transform.localScale = Vector3.zero;
         if (GetComponent<Animation>())
         {

@@ -33,7 +33,7 @@ public class LoadMove : MonoBehaviour
     {
         // Jumps to the x of sibling i while keeping the current y; the logged value comes from
         // t[i], which need not be that sibling.
-        transform.GetComponent<RectTransform>().anchoredPosition = new Vector2(transform.parent.GetChild(i).GetComponent<RectTransform>().anchoredPosition.x, transform.localPosition.y);
+        transform.GetComponent<RectTransform>().anchoredPosition = new Vector2(transform.parent.GetChild(i).GetComponent<RectTransform>().anchoredPosition.x, transform.GetComponent<RectTransform>().anchoredPosition.y);
         Debug.Log(t[i].GetComponent<RectTransform>().anchoredPosition.x);
     }
 }

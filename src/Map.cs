@@ -65,11 +65,11 @@ public class Map : MonoBehaviour
             // using each piece's own width.
             if (allLoad[0].transform.localPosition.x <= -allLoad[0].transform.GetComponent<RectTransform>().sizeDelta.x / 2 - Screen.width / 2)
             {
-                allLoad[0].transform.GetComponent<RectTransform>().anchoredPosition = new Vector2(allLoad[1].transform.GetComponent<RectTransform>().anchoredPosition.x + allLoad[0].transform.GetComponent<RectTransform>().sizeDelta.x, 117);
+                allLoad[0].transform.GetComponent<RectTransform>().anchoredPosition = new Vector2(allLoad[1].transform.GetComponent<RectTransform>().anchoredPosition.x + allLoad[1].transform.GetComponent<RectTransform>().sizeDelta.x / 2 + allLoad[0].transform.GetComponent<RectTransform>().sizeDelta.x / 2, 117);
             }
-            if (allLoad[1].transform.localPosition.x <= -allLoad[0].transform.GetComponent<RectTransform>().sizeDelta.x / 2 - Screen.width / 2)
+            if (allLoad[1].transform.localPosition.x <= -allLoad[1].transform.GetComponent<RectTransform>().sizeDelta.x / 2 - Screen.width / 2)
             {
-                allLoad[1].transform.GetComponent<RectTransform>().anchoredPosition = new Vector2(allLoad[0].transform.GetComponent<RectTransform>().anchoredPosition.x + allLoad[1].transform.GetComponent<RectTransform>().sizeDelta.x, 117);
+                allLoad[1].transform.GetComponent<RectTransform>().anchoredPosition = new Vector2(allLoad[0].transform.GetComponent<RectTransform>().anchoredPosition.x + allLoad[0].transform.GetComponent<RectTransform>().sizeDelta.x / 2 + allLoad[1].transform.GetComponent<RectTransform>().sizeDelta.x / 2, 117);
             }
         }
     }

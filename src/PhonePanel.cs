@@ -309,6 +309,7 @@ public class PhonePanel : BasePanel {
     void OnAnimationPlay() {
         canExit = false;
         time = 0.1f;
+        waitTime = 0.4f;
         int x = 5;
         index = 0;
         target = RandomCard() + (dayParent.childCount*2);

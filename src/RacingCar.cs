@@ -51,8 +51,8 @@ public class RacingCar : MonoBehaviour
 
     public void Run(int i)
     {
-        // A zero x waits GetTime seconds by timer, then runs the next step.
-        if (GetX(i) == 0)
+        // A zero x in the entry waits GetTime seconds by timer, then runs the next step.
+        if (float.Parse(info[i].Split(',')[0]) == 0)
         {
             //第一次暂停
             step++;
@@ -80,7 +80,7 @@ public class RacingCar : MonoBehaviour
                     {
                         carManager.allCar[j].transform.GetComponent<RectTransform>().DOAnchorPosX(110, 1.5f).OnComplete(() =>
                         {
-                            transform.GetComponent<RacingCar>().enabled = false;
+                            carManager.allCar[j].enabled = false;
                         });
                     }
                 }

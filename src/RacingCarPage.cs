@@ -188,9 +188,8 @@ public class RacingCarPage : BasePanel
             }
             ControlsBase<AdControl>.Instance.ShowRwAd("scs_video", () =>
             {
-                // This check uses Money with integer division of the points, while the charge
-                // takes Hb rounded to cents. For example, 70 points gives 0 here but 0.70 charged.
-                if ((GameManager.Instance.data.Money - GetIntegral() / 100) >= 0f)
+                // The balance must cover the bet in yuan: 70 points need 0.70.
+                if ((GameManager.Instance.data.Money - GetIntegral() / 100f) >= 0f)
                 {
                     GameManager.Instance.data.Hb -= (float)Math.Round(GetIntegral() / 100f, 2);
                 }

@@ -118,12 +118,12 @@ public class RankPage : BasePanel
     }
     /// <summary>
     /// Splits the other players' total (DayCaishen minus sportCar) into random shares, one per
-    /// generated player.
+    /// generated player; none when nothing is left to split.
     /// </summary>
     public void GetPeoplenUM() {
         people = new List<int>();
         int caishen = GameManager.Instance.data.DayCaishen -GameManager.Instance.data.sportCar;
-        for (int i = 1; i <= GameManager.Instance.data.DayCaishen; i++)
+        for (int i = 1; i <= GameManager.Instance.data.DayCaishen && caishen > 0; i++)
         {
             // A draw in the upper half is redrawn from 1 to half, so no single share usually takes
             // most of the remainder.
@@ -222,7 +222,8 @@ public class RankPage : BasePanel
     public void ShowPlayerList(int index,int itemnum) {
         int member = dividendlist[index];
         //判断字符
-        if (haveP && member == GameManager.Instance.data.sportCar)
+        // The player's share is the first entry of its size; an equal generated share is not.
+        if (haveP && member == GameManager.Instance.data.sportCar && dividendlist.IndexOf(member) == index)
         {
             // Next(0, 21) yields 0 to 20, which needs playerIcon to hold 21 sprites.
             playerObj[itemnum].transform.GetChild(0).GetComponent<Image>().sprite = playerIcon[random.Next(0, 21)];

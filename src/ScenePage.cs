@@ -180,7 +180,8 @@ public class ScenePage : BasePanel
     public void ShowPanle()
     {
         popupPanle.gameObject.SetActive(true);
-        // The collect button appears only after 3 seconds; OnEnter hides it again.
+        // The collect button appears only after 3 seconds.
+        popupPanle.transform.Find("Image/GetBtn").gameObject.SetActive(false);
         Invoke("ShowBtn", 3);
         popupPanle.transform.GetChild(0).GetChild(1).GetComponentInChildren<Text>().text =
             GameManager.hbDataManager.sceneData[index].getHbNum.ToString() + "元";

@@ -119,8 +119,7 @@ public class ShopPage : BasePanel
     {
         int money = GameManager.Instance.GetShopMoney();
         buyBtn.GetComponentInChildren<Text>().text = money.ToString();
-        // Coins must exceed the price, not just equal it.
-        buyBtn.interactable = (GameManager.Instance.data.Coin>money);
+        buyBtn.interactable = (GameManager.Instance.data.Coin>=money);
         // Nothing left to draw, so buying is disabled whatever the balance.
         if (carsList.Count==0)
         {
@@ -360,8 +359,9 @@ public class ShopPage : BasePanel
         UpdateCars();
         UpdateBuyBtn();
         UpdateCoinText();
-        // When signNum is 6, entering grants a free draw with no coin deduction.
-        if (SignPage.signNum==6)
+        // When signNum is 6, entering grants a free draw with no coin deduction while a car is left
+        // to draw.
+        if (SignPage.signNum==6 && carsList.Count > 0)
         {
             RandomCarSkin();
         }

@@ -56,10 +56,10 @@ public class SkinPage : BasePanel
     public void RandomSkin()
     {
         List<int> have = new List<int>();
-        // Starts at 1, so vehicle 0 is never offered here.
+        // Starts at 1, so vehicle 0 is never offered here, nor are vehicles 9 and 11.
         for (int i = 1; i < GameManager.Instance.data.Cars.Length; i++)
         {
-            if (!GameManager.Instance.data.Cars[i])
+            if (!GameManager.Instance.data.Cars[i] && i != 9 && i != 11)
             {
                 have.Add(i);
             }
@@ -74,8 +74,8 @@ public class SkinPage : BasePanel
         }
         else
         {
-            // The recursive overload picks a position in the have list, not a vehicle id, so
-            // positions 9 and 11 are rerolled.
+            // The recursive overload picks a position in the have list, which holds at most nine
+            // vehicles, so it never rerolls.
             now = have[RandomSkin(have.Count)];
 
             Debug.Log(now);

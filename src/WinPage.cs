@@ -349,8 +349,8 @@ public class WinPage : BasePanel
         if (!HBPanel.isOpenHB)
         {
             Parameter();
-            HBPanel.isOpenHB = false;
         }
+        HBPanel.isOpenHB = false;
         transform.GetComponent<CanvasGroup>().alpha = 1;
         UnpdateTask();
         ShowTask();

@@ -105,6 +105,7 @@ public class HomeTests : GameTest
         Assert.True(Top.transform.Find("settingBtn/Shock/On").gameObject.activeSelf);
         Wait(2);
         Click("settingBtn"); // with sound off a click plays nothing
+        AudioManager.Instance.PlaCarDrift();
         Assert.DoesNotContain(AudioManager.Instance.audioSources, s => s.isPlaying);
         Start();
         Assert.False(Data.IsSound);
@@ -135,7 +136,7 @@ public class HomeTests : GameTest
         Assert.True(Data.CanSign);
         Assert.Empty(Data.rankP);
         Assert.DoesNotContain(true, Data.Days);
-        Assert.Equal(new[] { today }, Data.DaysList);
+        Assert.Equal(new[] { DateTime.Now.Year + "/" + today }, Data.DaysList);
         Assert.Equal((day, history + last), (Data.lastEarnings, Data.HistoryEarnings));
         Assert.Equal((6, 40, 3), (Data.Level, Data.Coin, Data.tenLevelNum));
 
@@ -143,6 +144,10 @@ public class HomeTests : GameTest
         Data.Lottery = 0;
         Data.CheckNewDayUpdateData();
         Assert.Equal(0, Data.Lottery);
+        // A stamp later in the year is last year's: a new day.
+        Data.DayTime = DateTime.Now.AddDays(1).Month + "/" + DateTime.Now.AddDays(1).Day;
+        Data.CheckNewDayUpdateData();
+        Assert.Equal(3, Data.Lottery);
     }
 
     [Fact]
@@ -159,6 +164,12 @@ public class HomeTests : GameTest
         Data.Level++;
         Assert.Equal((3, 1), (Data.consecutiveDays.Count, Data.tenLevelNum));
         Assert.Equal(today, Data.consecutiveDays[2]);
+
+        // A missed day starts the run again.
+        Data.consecutiveDays = new List<int> { Day(DateTime.Now.AddDays(-5)) };
+        Data.YesterDayLevel = 9;
+        Data.Level++;
+        Assert.Equal(new[] { today }, Data.consecutiveDays);
     }
 
     [Fact]

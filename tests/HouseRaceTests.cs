@@ -105,6 +105,7 @@ public class HouseRaceTests : GameTest
     {
         Start();
         var page = Panel<RacingCarPage>(UIPanelType.RACINGCAR_PAGE);
+        Wait(0.1f); // the cars' Start sets their default legs first
         // Cars that wait at the same time each go on after their own wait.
         foreach (var car in page.allCar)
         {

@@ -100,6 +100,15 @@ public class LevelTests : GameTest
         Assert.IsType<HomePage>(Top);
         Assert.Equal(2, Data.Level);
         Assert.Equal(3, LoadScene.Instance.cars.Count);
+
+        // Opened by hand at x4 the button offers x4; the close callback runs once after doubling.
+        int closed = 0;
+        HBPanel.OpenHBPanel("", "", 1, 4, false, false, () => closed++);
+        Click("Popup/closePanel/openBtn");
+        Assert.Equal("hb_btn_x4", Top.GetComponent<HBPanel>().adBtn.GetComponent<UnityEngine.UI.Image>().sprite.name);
+        Click("Popup/openPanel/adBtn");
+        Click("Popup/openPanel/Exit2");
+        Assert.Equal(1, closed);
     }
 
     [Fact]
@@ -266,7 +275,8 @@ public class LevelTests : GameTest
         {
             (50, 1.8f, 2.88f), (70, 1f, 2.5f), (85, 0.5f, 1f), (87, 0.1f, 0.3f), (95, 0.001f, 0.001f)
         };
-        foreach (var (bands, roll) in new[] { (hb, (Func<float>)GameManager.Instance.RandomHB), (hbNum, GameManager.Instance.RandomHBNum) })
+        // The balances take no change once the money is over 98, so the bands run upward.
+        foreach (var (bands, roll) in new[] { (hbNum, (Func<float>)GameManager.Instance.RandomHBNum), (hb, GameManager.Instance.RandomHB) })
         {
             foreach (var band in bands)
             {
@@ -275,5 +285,8 @@ public class LevelTests : GameTest
                     Assert.InRange(roll(), band.lo, band.hi);
             }
         }
+        Data.HbCoin = 50;
+        Data.Hb = 1;
+        Assert.Equal((99f, 0f), (Data.HbCoin, Data.Hb));
     }
 }

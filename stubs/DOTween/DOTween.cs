@@ -108,5 +108,13 @@ namespace DG.Tweening
             t.killed = true;
             tweens.Remove(t);
         }
+
+        /// <summary>Kills the tweens of one target without callbacks and returns how many there were.</summary>
+        internal static int Kill(object target)
+        {
+            List<Tween> found = tweens.FindAll(t => t.target == target);
+            found.ForEach(Remove);
+            return found.Count;
+        }
     }
 }

@@ -1,5 +1,5 @@
 // Replaces DOTween's shortcut extensions (DOTween is not served by any package registry): the
-// DOMove/DORotate/DOScale/DOPath/DOAnchorPos/DOFade/DOFillAmount/DOColor/DOVector calls the game makes.
+// DOMove/DORotate/DOScale/DOPath/DOAnchorPos/DOFade/DOFillAmount/DOColor/DOVector/DOKill calls the game makes.
 using System;
 using System.Collections.Generic;
 using DG.Tweening.Plugins.Options;
@@ -120,6 +120,12 @@ namespace DG.Tweening
         {
             return Float(t, duration, () => t.anchoredPosition.y,
                 y => t.anchoredPosition = new Vector2(t.anchoredPosition.x, y), endValue);
+        }
+
+        /// <summary>Kills this component's tweens without their callbacks.</summary>
+        public static int DOKill(this Component target)
+        {
+            return DOTween.Kill(target);
         }
 
         // ---- UI and materials ----
