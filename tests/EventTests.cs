@@ -98,6 +98,12 @@ public class EventTests : GameTest
         Click("rankBtn");
         Assert.Equal(generated, Data.rankP.Count);
         Assert.Equal(rows, Rows());
+
+        // With all of the day's cars the player's, no one else is generated.
+        Data.rankP.Clear();
+        Data.DayCaishen = Data.sportCar;
+        Panel<RankPage>(UIPanelType.RANK_PAGE).RefershInfo();
+        Assert.Empty(Data.rankP);
     }
 
     [Fact]
@@ -156,7 +162,14 @@ public class EventTests : GameTest
         Wait(0.1f);
         Assert.Equal("可开启", TextAt("hbRainBtn/Text"));
         Click("hbRainBtn");
-        Assert.IsType<HBRedPage>(Top);
+        var rain = Assert.IsType<HBRedPage>(Top);
+
+        // The page's own envelope credits the amount it shows.
+        Data.HbCoin = 10;
+        rain.hbPage.SetActive(true);
+        Click("hbPage/openHBBtn");
+        Assert.Equal(rain.hbCoinnum + "元", rain.openHbPage.GetComponentInChildren<Text>().text);
+        Assert.Equal(10 + rain.hbCoinnum, Data.HbCoin, 3);
     }
 
     [Fact]

@@ -92,6 +92,14 @@ public class HomeTests : GameTest
             Assert.Equal(shown, Panel<HomePage>(UIPanelType.HOME_PAGE).tip.gameObject.activeSelf);
             Assert.Equal(shown, TipManager.Instance.tipCar != null || TipManager.Instance.tipMoveCar != null);
         }
+
+        // The hint moves the nearest car in the way: on level 37 car 2 holds car 0, before car 1.
+        RestartAt(37);
+        var cars = LoadScene.Instance.cars;
+        cars.ForEach(c => c.GetDistance());
+        TipManager.Instance.tipMoveCar = null;
+        cars[0].CheckTipCar();
+        Assert.Same(cars[2], TipManager.Instance.tipMoveCar);
     }
 
     [Fact]

@@ -96,6 +96,16 @@ public class HouseRaceTests : GameTest
 
         Click(won ? "winPanel/GetBtn" : "failPanel/tryAgain");
         Assert.Equal(-1, page.choose);
+
+        // A balance under the bet, 0.05 for 0.10, is not charged.
+        Data.Hb = 0.05f - Data.HbCoin;
+        Click("carInfo/car1");
+        Click("suerBtn");
+        Click("xZpanel/bg/row0/addBtn");
+        Click("xZpanel/beginBtn");
+        Assert.Equal(0.05f, Data.Money, 3);
+        Wait(17.2f);
+        Click(page.winPanel.gameObject.activeSelf ? "winPanel/GetBtn" : "failPanel/tryAgain");
         Click("backBtn");
         Assert.IsType<HomePage>(Top);
     }

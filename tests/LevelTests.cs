@@ -78,6 +78,11 @@ public class LevelTests : GameTest
         Assert.True(Car(1).isPass);
         Assert.Equal(1, Data.RedTasks[0].progress);
         Assert.Equal("新人专属红包", Popup("closePanel/HBName"));
+
+        // With every expression image showing, one more passing car shows none.
+        var home = Panel<HomePage>(UIPanelType.HOME_PAGE);
+        home.imgTrans.GetComponentsInChildren<UnityEngine.UI.Image>(true).ToList().ForEach(i => i.gameObject.SetActive(true));
+        home.ShowExpressionImg(true, Car(1), Vector3.zero);
     }
 
     [Fact]
@@ -201,7 +206,10 @@ public class LevelTests : GameTest
         Start();
         Data.tasks[0].progress = 4;
         int coins = Data.Coin;
+        // Right after an opened envelope the page skips the interstitial once, and clears the mark.
+        HBPanel.isOpenHB = true;
         UIManager.Instance.PushPanel(UIPanelType.WIN_PAGE);
+        Assert.False(HBPanel.isOpenHB);
         int levelCoin = int.Parse(TextAt("coinText"));
         Assert.InRange(levelCoin, 14, 25);
         Assert.Equal(coins + levelCoin + 150, Data.Coin);

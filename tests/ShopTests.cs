@@ -171,6 +171,13 @@ public class ShopTests : GameTest
         Assert.Equal(0, Data.Coin);
         Click("panleTrans/car2/ADButton");
         Assert.Equal(2, Data.carsLevel[2]);
+        // The car envelope pays the amount it shows.
+        var page = Assert.IsType<CarPage>(Top);
+        float coins = Data.HbCoin;
+        page.closeHBPage.SetActive(true);
+        Click("closeHBPage/hb/Button");
+        string shown = page.panle.transform.GetChild(0).GetChild(1).GetComponentInChildren<UnityEngine.UI.Text>().text;
+        Assert.Equal(coins + float.Parse(shown.TrimEnd('元'), System.Globalization.CultureInfo.InvariantCulture), Data.HbCoin, 3);
         GameHost.Boot(save);
         Wait(12);
         Assert.Equal(2, Data.NowCar);
