@@ -1,4 +1,4 @@
-// Jobs 10-12 of issue 12 (red tasks, ranking, envelope rain) and TimerManager's repeated key.
+// Red tasks, ranking, envelope rain, and TimerManager's repeated key.
 using System;
 using System.Globalization;
 using System.Linq;

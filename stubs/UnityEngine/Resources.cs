@@ -84,7 +84,7 @@ namespace UnityEngine
         }
     }
 
-    // Reads the JSON prefab format of DESIGN §3 into a prefab asset (a hierarchy outside the scene), and
+    // Reads a JSON prefab of Resources/ into a prefab asset (a hierarchy outside the scene), and
     // ScriptableObject assets (one JSON object of fields) with the same value rules.
     internal static class PrefabLoader
     {
