@@ -488,9 +488,9 @@ public int AllCaiShenNum;
                         int date = consecutiveDays[consecutiveDays.Count - 1];
 
                         // The stamp has no year: a month and day after today's fall in last year.
-                        DateTime ts2 = new DateTime(DateTime.Now.Year - (date > DateTime.Now.Month * 100 + DateTime.Now.Day ? 1 : 0), date / 100, date % 100);
-                        DateTime now2 = DateTime.Now.Date;
-                    TimeSpan  dValue = now2.Subtract(ts2);
+                        DateTime lastDate = new DateTime(DateTime.Now.Year - (date > DateTime.Now.Month * 100 + DateTime.Now.Day ? 1 : 0), date / 100, date % 100);
+                        DateTime today = DateTime.Now.Date;
+                    TimeSpan  dValue = today.Subtract(lastDate);
                         if (dValue.Days > 1)
                         {
                             consecutiveDays = new List<int>();
@@ -929,9 +929,9 @@ public int AllCaiShenNum;
             }
             else
             {
-                int spAllCaiShenNum = (this.AllCaiShenNum);
+                int oldAllCaiShenNum = (this.AllCaiShenNum);
                 this.AllCaiShenNum = (int)(this.dayEarnings*this.sportCar/GameManager.Instance.RandomHB());
-                this.DayCaishen = AllCaiShenNum - spAllCaiShenNum;
+                this.DayCaishen = AllCaiShenNum - oldAllCaiShenNum;
             }
             GameManager.Instance.data.CanSign = true;
             this.rankP =new List<RankPeople>();
@@ -951,8 +951,7 @@ public int AllCaiShenNum;
         }
         else
         {
-            int b = time / 10;
-            return Mathf.Clamp(b, 0, 18) * 50;
+            return Mathf.Clamp(time / 10, 0, 18) * 50;
         }
 
     }

@@ -125,7 +125,7 @@ public class GameManager : MonoBehaviour
 
         if (!File.Exists(Application.persistentDataPath + "/Car.bin"))
         {
-            FileStream file1 = File.Create(Application.persistentDataPath + "/Car.bin");
+            FileStream newCarFile = File.Create(Application.persistentDataPath + "/Car.bin");
             BinaryFormatter binaryFormatter = new BinaryFormatter();
             data = new PlayData();
             data.peopleDividend = UnityEngine.Random.Range(120,150);
@@ -135,20 +135,20 @@ public class GameManager : MonoBehaviour
               data.allPeople = 50;
             data.goldCar = 0;
             data.todayOutput = UnityEngine.Random.Range(2, 6);
-            data.lastEarnings =  (float)( UnityEngine.Random.Range(20000, 50000)/100f);
-            data.dayEarnings = (float)(UnityEngine.Random.Range(20000, 50000) / 100f);
-            data. HistoryEarnings = (float)(UnityEngine.Random.Range(3000000, 4000000) / 100f);
+            data.lastEarnings =  UnityEngine.Random.Range(20000, 50000)/100f;
+            data.dayEarnings = UnityEngine.Random.Range(20000, 50000) / 100f;
+            data. HistoryEarnings = UnityEngine.Random.Range(3000000, 4000000) / 100f;
             data. AllCaiShenNum = UnityEngine.Random.Range(30, 35);
             data.DayCaishen = UnityEngine.Random.Range(8, 16);
             data.playerID= UnityEngine.Random.Range(1000000, 9000000);
-            binaryFormatter.Serialize(file1, data);
-            file1.Close();
+            binaryFormatter.Serialize(newCarFile, data);
+            newCarFile.Close();
           
-                FileStream file2 = File.Create(Application.persistentDataPath + "/House.bin");
+                FileStream newHouseFile = File.Create(Application.persistentDataPath + "/House.bin");
                 BinaryFormatter binaryFormatter2 = new BinaryFormatter();
                 houseData = new HouseData();
-                binaryFormatter2.Serialize(file2, houseData);
-                file2.Close();
+                binaryFormatter2.Serialize(newHouseFile, houseData);
+                newHouseFile.Close();
             
             return false;
         }
@@ -160,9 +160,9 @@ public class GameManager : MonoBehaviour
 
        
                 BinaryFormatter bf2 = new BinaryFormatter();
-                using FileStream file3 = File.Open(Application.persistentDataPath + "/House.bin", FileMode.OpenOrCreate);
-             houseData = (HouseData)bf2.Deserialize(file3);
-                file3.Close();
+                using FileStream houseFile = File.Open(Application.persistentDataPath + "/House.bin", FileMode.OpenOrCreate);
+             houseData = (HouseData)bf2.Deserialize(houseFile);
+                houseFile.Close();
           
        
         return true;

@@ -186,43 +186,43 @@ public class HomePage : BasePanel
     }
 
     /// <summary>
-    /// Opens the page only when at least one car in RoadManager is not passed and at least one car
-    /// in LoadScene is also not passed. A level that is either untouched or fully cleared blocks
-    /// it. An empty RoadManager list counts as all passed.
+    /// Opens the page only when every car in RoadManager has passed and at least one car in
+    /// LoadScene has not. A car still on the road or a fully cleared level blocks it. An empty
+    /// RoadManager list counts as all passed.
     /// </summary>
     private void SwitchToPage(UIPanelType type)
     {
-        bool flag = true;
+        bool canOpen = true;
 
         foreach (Car car in RoadManager.Instance.cars)
         {
             if (car.isPass == false)
             {
-                flag = false;
+                canOpen = false;
                 break;
             }
         }
 
         // Reached only when every RoadManager car has passed; the page then opens only if some
         // LoadScene car has not passed.
-        if (flag == true)
+        if (canOpen == true)
         {
-            bool flag2 = true;
+            bool allSceneCarsPassed = true;
             foreach (Car car in LoadScene.Instance.cars)
             {
                 if (car.isPass == false)
                 {
-                    flag2 = false;
+                    allSceneCarsPassed = false;
                     break;
                 }
             }
-            if (flag2)
+            if (allSceneCarsPassed)
             {
-                flag = false;
+                canOpen = false;
             }
         }
 
-        if (flag)
+        if (canOpen)
         {
             UIManager.Instance.PushPanel(type);
         }
@@ -259,34 +259,34 @@ public class HomePage : BasePanel
     private void SwitchToHBRainPage()
     {
         Debug.Log("123");
-        bool flag = true;
+        bool canOpen = true;
 
         foreach (Car car in RoadManager.Instance.cars)
         {
             if (car.isPass == false)
             {
-                flag = false;
+                canOpen = false;
                 break;
             }
         }
 
-        if (flag == true)
+        if (canOpen == true)
         {
-            bool flag2 = true;
+            bool allSceneCarsPassed = true;
             foreach (Car car in LoadScene.Instance.cars)
             {
                 if (car.isPass == false)
                 {
-                    flag2 = false;
+                    allSceneCarsPassed = false;
                     break;
                 }
             }
-            if (flag2)
+            if (allSceneCarsPassed)
             {
-                flag = false;
+                canOpen = false;
             }
         }
-        if (flag)
+        if (canOpen)
         {
             // Needs rain uses left (hbRainNum) and the cooldown (HBRainNum) at or below zero; the
             // panel opens only from the rewarded ad's success callback.
@@ -438,35 +438,35 @@ public class HomePage : BasePanel
     /// </summary>
     private void SwitchToSignPage()
     {
-        bool flag = true;
+        bool canOpen = true;
 
         foreach (Car car in RoadManager.Instance.cars)
         {
             if (car.isPass == false)
             {
-                flag = false;
+                canOpen = false;
                 break;
             }
         }
 
-        if (flag == true)
+        if (canOpen == true)
         {
-            bool flag2 = true;
+            bool allSceneCarsPassed = true;
             foreach (Car car in LoadScene.Instance.cars)
             {
                 if (car.isPass == false)
                 {
-                    flag2 = false;
+                    allSceneCarsPassed = false;
                     break;
                 }
             }
-            if (flag2)
+            if (allSceneCarsPassed)
             {
-                flag = false;
+                canOpen = false;
             }
         }
 
-        if (flag)
+        if (canOpen)
         {
             UIManager.Instance.PushPanel(UIPanelType.SIGN_PAGE);
         }
@@ -478,35 +478,35 @@ public class HomePage : BasePanel
     {
         UIManager.Instance.PushPanel(UIPanelType.RANK_PAGE);
 
-        bool flag = true;
+        bool canOpen = true;
 
         foreach (Car car in RoadManager.Instance.cars)
         {
             if (car.isPass == false)
             {
-                flag = false;
+                canOpen = false;
                 break;
             }
         }
 
-        if (flag == true)
+        if (canOpen == true)
         {
-            bool flag2 = true;
+            bool allSceneCarsPassed = true;
             foreach (Car car in LoadScene.Instance.cars)
             {
                 if (car.isPass == false)
                 {
-                    flag2 = false;
+                    allSceneCarsPassed = false;
                     break;
                 }
             }
-            if (flag2)
+            if (allSceneCarsPassed)
             {
-                flag = false;
+                canOpen = false;
             }
         }
 
-        if (flag)
+        if (canOpen)
         {
             UIManager.Instance.PushPanel(UIPanelType.SCENE_PAGE);
         }
@@ -531,35 +531,35 @@ public class HomePage : BasePanel
         }
         else
         {
-            bool flag = true;
+            bool canOpen = true;
 
             foreach (Car car in RoadManager.Instance.cars)
             {
                 if (car.isPass == false)
                 {
-                    flag = false;
+                    canOpen = false;
                     break;
                 }
             }
 
-            if (flag == true)
+            if (canOpen == true)
             {
-                bool flag2 = true;
+                bool allSceneCarsPassed = true;
                 foreach (Car car in LoadScene.Instance.cars)
                 {
                     if (car.isPass == false)
                     {
-                        flag2 = false;
+                        allSceneCarsPassed = false;
                         break;
                     }
                 }
-                if (flag2)
+                if (allSceneCarsPassed)
                 {
-                    flag = false;
+                    canOpen = false;
                 }
             }
 
-            if (flag)
+            if (canOpen)
             {
                 UIManager.Instance.PushPanel(UIPanelType.HOUSE_PAGE, false);
                 HouseScene.Instance.UpdateHouse();
@@ -647,11 +647,11 @@ public class HomePage : BasePanel
         titleLevelNum.text = "关卡 " + GameManager.Instance.data.Level;
         hbCoinText.text = (GameManager.Instance.data.HbCoin + GameManager.Instance.data.RedTaskHB + GameManager.Instance.data.Hb).ToString("f2");
         #region 车辆升级花费
-        int num = GameManager.Instance.data.NowCar;
+        int nowCar = GameManager.Instance.data.NowCar;
         // Upgrade cost is initCost + levelCostMoney × current level of the selected car; NowCar
         // must index both carDatas and carsLevel.
-        carBtn.transform.GetChild(0).GetComponent<Text>().text = "下一级             " + (GameManager.hbDataManager.carDatas[num].initCost
-        + GameManager.hbDataManager.carDatas[num].levelCostMoney * GameManager.Instance.data.carsLevel[num]);
+        carBtn.transform.GetChild(0).GetComponent<Text>().text = "下一级             " + (GameManager.hbDataManager.carDatas[nowCar].initCost
+        + GameManager.hbDataManager.carDatas[nowCar].levelCostMoney * GameManager.Instance.data.carsLevel[nowCar]);
         #endregion  
         //排行榜按钮更新
         rankBtn.interactable = GameManager.Instance.data.Level >= 4;
@@ -670,16 +670,16 @@ public class HomePage : BasePanel
             rankBtn.transform.GetChild(2).gameObject.SetActive(true);
         }
 
-        bool flag = false;
+        bool houseHasHb = false;
         // Checks the four house slots; houseHbNum and houseHbShowNum need at least four entries.
         for (int i = 0; i < 4; i++)
         {
             if (GameManager.Instance.data.houseHbNum[i] < 5 && GameManager.Instance.data.houseHbShowNum[i] > 0)
             {
-                flag = true;
+                houseHasHb = true;
             }
         }
-        houseBtn.transform.GetChild(0).gameObject.SetActive(flag);
+        houseBtn.transform.GetChild(0).gameObject.SetActive(houseHasHb);
         turntableBtn.transform.GetChild(2).gameObject.SetActive(GameManager.Instance.data.TurntableNum > 0);
         taskBtn.transform.gameObject.SetActive(GameManager.Instance.data.RedTaskHB < 20);
         taskBtn.transform.GetChild(0).gameObject.SetActive(IsGetTask());
@@ -768,8 +768,8 @@ public class HomePage : BasePanel
         if (GameManager.Instance.data.CarTimes < 5)
         {
             #region Team界面随机刷新倒计时
-            float scale2 = (Mathf.Sin(Time.time * 5) + 1) * 0.1f + 0.8f;
-            racingCarBtn.transform.localScale = new Vector3(scale2, scale2, 0);
+            float scale = (Mathf.Sin(Time.time * 5) + 1) * 0.1f + 0.8f;
+            racingCarBtn.transform.localScale = new Vector3(scale, scale, 0);
             #endregion
         }
         else
@@ -930,18 +930,18 @@ public class HomePage : BasePanel
         // WorldToScreenPoint gives pixels, not viewport values. They are turned into offsets from
         // the screen centre and then scaled to the root canvas size, so the anchor is assumed to
         // be centred.
-        Vector2 viewportPoint = Camera.main.WorldToScreenPoint(car.transform.position);
-        Vector2 scale = UIRoot.Instance.GetComponent<RectTransform>().sizeDelta;
+        Vector2 screenPoint = Camera.main.WorldToScreenPoint(car.transform.position);
+        Vector2 canvasSize = UIRoot.Instance.GetComponent<RectTransform>().sizeDelta;
 
         //使UI跟随车辆移动
         Vector2 screenPos = new Vector2();
-        screenPos.x = viewportPoint.x - Screen.width / 2;
-        screenPos.y = viewportPoint.y - Screen.height / 2;
+        screenPos.x = screenPoint.x - Screen.width / 2;
+        screenPos.y = screenPoint.y - Screen.height / 2;
 
         //转换为UGUI坐标
         Vector2 realPos = new Vector2();
-        realPos.x = screenPos.x * (scale.x / Screen.width);
-        realPos.y = screenPos.y * (scale.y / Screen.height);
+        realPos.x = screenPos.x * (canvasSize.x / Screen.width);
+        realPos.y = screenPos.y * (canvasSize.y / Screen.height);
 
         tran.GetComponent<RectTransform>().anchoredPosition = realPos;//UI位置
 

@@ -24,35 +24,35 @@ public class TimerManager : SingleMonoBehaviour<TimerManager>
     /// <summary>
     /// 添加计时器，key只是为了保证计时器的唯一性
     /// </summary>
-    /// <param name="str"></param>
+    /// <param name="key"></param>
     /// <param name="timer"></param>
     /// <param name="isReturn">是否返回重新计时</param>
-    public void AddTimer(string str, Timer timer, bool isReturn = false)
+    public void AddTimer(string key, Timer timer, bool isReturn = false)
     {
         // A repeated key never adds the passed timer. It extends the existing one by Duration, or
         // restarts it when isReturn is set.
-        if (_timerDict.ContainsKey(str))
+        if (_timerDict.ContainsKey(key))
         {
             if (!isReturn)
-                _timerDict[str].LeftTime += _timerDict[str].Duration;
+                _timerDict[key].LeftTime += _timerDict[key].Duration;
             else
-                _timerDict[str].LeftTime = _timerDict[str].Duration;
+                _timerDict[key].LeftTime = _timerDict[key].Duration;
             return;
         }
-        _timerDict.Add(str, timer);
+        _timerDict.Add(key, timer);
         _timers.Add(timer);
     }
-    public void RemoveTimer(string str)
+    public void RemoveTimer(string key)
     {
-        if (!_timerDict.ContainsKey(str))
+        if (!_timerDict.ContainsKey(key))
             return;
-        Timer timer = _timerDict[str];
+        Timer timer = _timerDict[key];
         if (timer != null)
         {
             if (_timers.Contains(timer))
                 _timers.Remove(timer);
-            if (_timerDict.ContainsKey(str))
-                _timerDict.Remove(str);
+            if (_timerDict.ContainsKey(key))
+                _timerDict.Remove(key);
         }
     }
     public bool ContainsTimer(string key)

@@ -19,8 +19,7 @@ public class UIPanelInformation : ISerializationCallbackReceiver
 	{
         // Enum.Parse throws if panelTypeString is not a UIPanelType name. panelType is rebuilt
         // here after every load because it is not serialized.
-        UIPanelType myState = (UIPanelType)Enum.Parse(typeof(UIPanelType), panelTypeString);
-        panelType = myState;
+        panelType = (UIPanelType)Enum.Parse(typeof(UIPanelType), panelTypeString);
     }
     public void OnBeforeSerialize()
     {
