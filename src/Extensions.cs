@@ -54,8 +54,8 @@ public static class Extensions
             }
         }
 
-        float endRota = 0;
-        int randomIndex = 0;
+        float endRota;
+        int randomAngle = 0;
         if (isRange)
         {
             // Five full turns plus rangeNum slots, so a chosen slot can be forced.
@@ -64,9 +64,9 @@ public static class Extensions
         }
         else
         {
-            randomIndex = Random.Range(0, 360);
+            randomAngle = Random.Range(0, 360);
             // Five turns plus 0–359°. The slot is degrees/60, so 245° gives slot 4.
-            endRota = 1800 + randomIndex;
+            endRota = 1800 + randomAngle;
         }
 
         transTurntableTrans.DOLocalRotate(new Vector3(0, 0, endRota - transTurntableTrans.localEulerAngles.z), time, RotateMode.LocalAxisAdd).OnComplete(callback);
@@ -76,7 +76,7 @@ public static class Extensions
         }
         else
         {
-            return randomIndex / 60;
+            return randomAngle / 60;
         }
     }
 }

@@ -38,8 +38,8 @@ public class HouseCamra : MonoBehaviour
                 {
                     // A drag of 100 pixels moves the camera 5 units. The x position stays clamped
                     // to the range 30–70.
-                    float xx = Mathf.Clamp(transform.localPosition.x + Input.GetTouch(0).deltaPosition.x * 0.05f, 30, 70);
-                    transform.localPosition = new Vector3(xx, transform.localPosition.y, transform.localPosition.z);
+                    float x = Mathf.Clamp(transform.localPosition.x + Input.GetTouch(0).deltaPosition.x * 0.05f, 30, 70);
+                    transform.localPosition = new Vector3(x, transform.localPosition.y, transform.localPosition.z);
 
                     HousePage housePage = UIManager.Instance.GetPanel(UIPanelType.HOUSE_PAGE).GetComponent<HousePage>();
                     if (isOn)

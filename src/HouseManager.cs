@@ -17,12 +17,12 @@ public class House
 
     public Bulid[] GetHouse()
     {
-        Bulid[] a = new Bulid[5];
+        Bulid[] bulids = new Bulid[5];
         for (int i = 0; i < 5; i++)
         {
-            a[i]= bulidsList[i];
+            bulids[i]= bulidsList[i];
         }
-        return a;
+        return bulids;
            
     }
     public Bulid[] GetTwo()

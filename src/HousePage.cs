@@ -170,12 +170,12 @@ public class HousePage : BasePanel
         });
     }
 
-    private int n;
-    private void OnHbButtonClick(int m)
+    private int hbHouseIndex;
+    private void OnHbButtonClick(int houseIndex)
     {
-        // The house index is stored in the field n, because OnHbBtnClick and OpenShowHB read it
-        // later to pick which house's envelope counts to change.
-        n = m;
+        // The house index is stored in the field hbHouseIndex, because OnHbBtnClick and OpenShowHB
+        // read it later to pick which house's envelope counts to change.
+        hbHouseIndex = houseIndex;
         
         GameManager.Instance.data.redTasks[2].progress++;
         GameManager.Instance.SaveData();
@@ -184,7 +184,7 @@ public class HousePage : BasePanel
         {
             if(GameManager.Instance.data.IsGuide)
                 GameManager.Instance.data.IsGuide = false;
-            GameManager.Instance.data.houseHbShowNum[n]--;
+            GameManager.Instance.data.houseHbShowNum[hbHouseIndex]--;
             UpdateUI();
         });
     }
@@ -205,14 +205,14 @@ public class HousePage : BasePanel
         openHbPage.GetComponentInChildren<Text>().text = getNum.ToString();
         GameManager.Instance.data.redTasks[2].progress++;
         
-        var hData = GameManager.Instance.houseData.hDatas[n];
+        var hData = GameManager.Instance.houseData.hDatas[hbHouseIndex];
         if (hData.houseLevelNum < 0)
         {
             return;
         }
         GameManager.Instance.houseShowHb = false;
-        GameManager.Instance.data.houseHbNum[n]++;
-        GameManager.Instance.data.houseHbShowNum[n]--;
+        GameManager.Instance.data.houseHbNum[hbHouseIndex]++;
+        GameManager.Instance.data.houseHbShowNum[hbHouseIndex]--;
         UpdateUI();
         openHbPage.gameObject.SetActive(true);
         openHbPage.GetComponentInChildren<Text>().text = getNum.ToString();
@@ -394,8 +394,6 @@ public class HousePage : BasePanel
     {
         for (var i = 0; i < 4; i++)
         {
-            var hData = GameManager.Instance.houseData.hDatas[i];
-
             var groupPos = HouseScene.Instance.trans[i].GetChild(0).GetChild(0);
             var localPos = HouseCamra.houseCamera.WorldToScreenPoint(groupPos.position);
 
@@ -489,11 +487,11 @@ public class HousePage : BasePanel
         hData = GameManager.Instance.houseData.hDatas[num];
         // Panel slot 0 is the house, slot 1 is the wall, and slots 2 and up are extras. Of the 7
         // prefab slots, only GetNum() are shown.
-        var i = house.GetNum();
+        var slotCount = house.GetNum();
         for (var j = 0; j < 7; j++)
         {
             var child = prefabsTrans.GetChild(j);
-            if (j < i)
+            if (j < slotCount)
             {
                 child.gameObject.SetActive(true);
             }
@@ -578,7 +576,7 @@ public class HousePage : BasePanel
     private void UpdateHouse()
     {
         var child = prefabsTrans.GetChild(0);
-        var tr01 = child.GetChild(0);
+        var done = child.GetChild(0);
         var image = child.GetChild(1);
         var text = child.GetChild(2);
         var buyDown = child.GetChild(3);
@@ -593,7 +591,6 @@ public class HousePage : BasePanel
         // houseLevelNum is 1 and the bar target sumLevel is 3 * 6 = 18.
         var level1 = GameManager.Instance.data.Level / temp;
         level1 = Mathf.Clamp(level1, 0, 5);
-        var level11 = GameManager.Instance.data.Level % temp;
         var sumLevel = (level1 + 1) * temp;
         hData.houseLevelNum = level1 - 1;
         HouseScene.Instance.UpdateHouse();
@@ -603,7 +600,7 @@ public class HousePage : BasePanel
         {
             var houseTemp = house.GetHouse()[hData.houseLevelNum];
             image.GetComponent<Image>().sprite = houseTemp.sprite;
-            tr01.gameObject.SetActive(true);
+            done.gameObject.SetActive(true);
             text.gameObject.SetActive(false);
             buyDown.gameObject.SetActive(false);
             slider.gameObject.SetActive(false);
@@ -617,10 +614,10 @@ public class HousePage : BasePanel
         text.gameObject.SetActive(true);
         buyDown.gameObject.SetActive(true);
         slider.gameObject.SetActive(true);
-        tr01.gameObject.SetActive(false);
-        var tr1 = slider.GetChild(2);
-        tr1.GetChild(0).GetComponent<Image>().fillAmount = GameManager.Instance.data.Level * 1f / sumLevel;
-        tr1.GetChild(1).GetComponent<Text>().text = GameManager.Instance.data.Level + "/" + sumLevel;
+        done.gameObject.SetActive(false);
+        var levelBar = slider.GetChild(2);
+        levelBar.GetChild(0).GetComponent<Image>().fillAmount = GameManager.Instance.data.Level * 1f / sumLevel;
+        levelBar.GetChild(1).GetComponent<Text>().text = GameManager.Instance.data.Level + "/" + sumLevel;
         text.GetComponentInChildren<Text>().text = houseTemp1.experience.ToString();
         buyDown.GetComponentInChildren<Text>().text = houseTemp1.profit.ToString();
 
@@ -696,9 +693,9 @@ public class HousePage : BasePanel
 
         slider.GetChild(0).GetComponent<Image>().fillAmount = (hData.houseTwoNum + 1) * 1f / house.GetTwo().Length;
         slider.GetChild(1).GetComponent<Text>().text = (hData.houseTwoNum + 1) + "/" + house.GetTwo().Length;
-        var tr1 = slider.GetChild(2);
-        tr1.GetChild(0).GetComponent<Image>().fillAmount = GameManager.Instance.data.Level * 1f / temp.condition;
-        tr1.GetChild(1).GetComponent<Text>().text = GameManager.Instance.data.Level + "/" + temp.condition;
+        var levelBar = slider.GetChild(2);
+        levelBar.GetChild(0).GetComponent<Image>().fillAmount = GameManager.Instance.data.Level * 1f / temp.condition;
+        levelBar.GetChild(1).GetComponent<Text>().text = GameManager.Instance.data.Level + "/" + temp.condition;
         // The buy button appears only once Level reaches the wall's condition. It is also disabled
         // while coins are short.
         buyADBtn.gameObject.SetActive(GameManager.Instance.data.Level >= temp.condition);
@@ -743,14 +740,14 @@ public class HousePage : BasePanel
 
             var temp = tipTrans.GetChild(n);
 
-            var a = temp.GetComponent<RectTransform>().anchoredPosition.x + 50;
-            var b = temp.GetComponent<RectTransform>().anchoredPosition.x - 50;
-            var c = Random.Range(a, b);
+            var right = temp.GetComponent<RectTransform>().anchoredPosition.x + 50;
+            var left = temp.GetComponent<RectTransform>().anchoredPosition.x - 50;
+            var x = Random.Range(right, left);
 
-            var d = temp.GetComponent<RectTransform>().anchoredPosition.y - 250 + 50;
-            var e = temp.GetComponent<RectTransform>().anchoredPosition.y - 250 - 50;
-            var f = Random.Range(d, e);
-            tempStar.GetComponent<RectTransform>().anchoredPosition = new Vector2(c, f);
+            var top = temp.GetComponent<RectTransform>().anchoredPosition.y - 250 + 50;
+            var bottom = temp.GetComponent<RectTransform>().anchoredPosition.y - 250 - 50;
+            var y = Random.Range(top, bottom);
+            tempStar.GetComponent<RectTransform>().anchoredPosition = new Vector2(x, y);
             // Stars land on the experience bar, at a random x spread to the left of the filled
             // part when less than half is filled.
             tempStar.GetComponent<RectTransform>().DOAnchorPos(
@@ -780,19 +777,19 @@ public class HousePage : BasePanel
 
             // Coins start at a random point inside the tip's rectangle, using its anchored
             // position plus or minus half its size.
-            var a = temp.GetComponent<RectTransform>().anchoredPosition.x +
+            var right = temp.GetComponent<RectTransform>().anchoredPosition.x +
                     temp.GetComponent<RectTransform>().sizeDelta.x / 2;
-            var b = temp.GetComponent<RectTransform>().anchoredPosition.x -
+            var left = temp.GetComponent<RectTransform>().anchoredPosition.x -
                     temp.GetComponent<RectTransform>().sizeDelta.x / 2;
-            var c = Random.Range(a, b);
+            var x = Random.Range(right, left);
 
-            var d = temp.GetComponent<RectTransform>().anchoredPosition.y +
+            var top = temp.GetComponent<RectTransform>().anchoredPosition.y +
                     temp.GetComponent<RectTransform>().sizeDelta.y / 2;
-            var e = temp.GetComponent<RectTransform>().anchoredPosition.y -
+            var bottom = temp.GetComponent<RectTransform>().anchoredPosition.y -
                     temp.GetComponent<RectTransform>().sizeDelta.y / 2;
-            var f = Random.Range(d, e);
+            var y = Random.Range(top, bottom);
 
-            tempCoin.GetComponent<RectTransform>().anchoredPosition = new Vector2(c,f);
+            tempCoin.GetComponent<RectTransform>().anchoredPosition = new Vector2(x,y);
             tempCoin.GetComponent<RectTransform>().DOAnchorPos(
                 coinText.transform.parent.localPosition + new Vector3(-30, 0,0), 1f,false).OnComplete(
                 () =>
@@ -813,19 +810,19 @@ public class HousePage : BasePanel
 
             var temp = hbTrans.GetChild(n);
 
-            var a = temp.GetComponent<RectTransform>().anchoredPosition.x +
+            var right = temp.GetComponent<RectTransform>().anchoredPosition.x +
                     temp.GetComponent<RectTransform>().sizeDelta.x / 2;
-            var b = temp.GetComponent<RectTransform>().anchoredPosition.x -
+            var left = temp.GetComponent<RectTransform>().anchoredPosition.x -
                     temp.GetComponent<RectTransform>().sizeDelta.x / 2;
-            var c = Random.Range(a, b);
+            var x = Random.Range(right, left);
 
-            var d = temp.GetComponent<RectTransform>().anchoredPosition.y +
+            var top = temp.GetComponent<RectTransform>().anchoredPosition.y +
                     temp.GetComponent<RectTransform>().sizeDelta.y / 2;
-            var e = temp.GetComponent<RectTransform>().anchoredPosition.y -
+            var bottom = temp.GetComponent<RectTransform>().anchoredPosition.y -
                     temp.GetComponent<RectTransform>().sizeDelta.y / 2;
-            var f = Random.Range(d, e);
+            var y = Random.Range(top, bottom);
 
-            tempCoin.GetComponent<RectTransform>().anchoredPosition = new Vector2(c,f);
+            tempCoin.GetComponent<RectTransform>().anchoredPosition = new Vector2(x,y);
             tempCoin.GetComponent<RectTransform>().DOAnchorPos(
                 hbCoinText.transform.parent.localPosition + new Vector3(-30, 0,0), 1f,false).OnComplete(
                 () =>
@@ -870,17 +867,17 @@ public class HousePage : BasePanel
 
     /// <summary>
     /// This waits one frame so the panel finishes entering before an envelope pops. It uses the
-    /// last stored house index n.
+    /// last stored house index hbHouseIndex.
     /// </summary>
     IEnumerator OpenShowHB()
     {
         yield return null;
-        if (GameManager.Instance.data.houseHbShowNum[n] > 0)
+        if (GameManager.Instance.data.houseHbShowNum[hbHouseIndex] > 0)
             HBPanel.OpenHBPanel("invest_hb_video", "invest_hb_double_video", GameManager.Instance.RandomHB(), 1,
                 false, false, () =>
                 {
                     Debug.Log("  GameManager.Instance.data.redTasks[2].progress++;");
-                    GameManager.Instance.data.houseHbShowNum[n]--;
+                    GameManager.Instance.data.houseHbShowNum[hbHouseIndex]--;
                     GameManager.Instance.data.redTasks[2].progress++;
                     GameManager.Instance.SaveData();
                     UpdateUI();
@@ -909,7 +906,6 @@ public class HousePage : BasePanel
             var tempNum = i + 5;
             var level1 = GameManager.Instance.data.Level / tempNum;
             level1 = Mathf.Clamp(level1, 0, 5);
-            var level11 = GameManager.Instance.data.Level % tempNum;
 
             hData.houseLevelNum = level1 - 1;
         }

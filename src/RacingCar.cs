@@ -22,7 +22,7 @@ public class RacingCar : MonoBehaviour
         info = new List<string>() { "0,2", "100,2", "56,3", "120,4" };
     }
 
-    public void InitCat()
+    public void InitCar()
     {
        
         step = 0;

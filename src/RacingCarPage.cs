@@ -88,14 +88,14 @@ public class RacingCarPage : BasePanel
                 UIRoot.Instance.UIGuidePanel.GetComponent<UIGuidePanel>().CloseGuideView();
                 // Payout is points times (choose + 2) / 100. For example, 70 points on car 1 gives
                 // 70 * 3 / 100 = 2.10.
-                GameManager.Instance.data.Hb += ((float)GetIntegral() * ((float)choose + 2)) / 100;
+                GameManager.Instance.data.Hb += (GetIntegral() * ((float)choose + 2)) / 100;
                 winPanel.gameObject.SetActive(false);
                 AgainGame();
             }
             else
                 ControlsBase<AdControl>.Instance.ShowRwAd("scs_jf_video", () =>
                 {
-                    GameManager.Instance.data.Hb += ((float)GetIntegral() * ((float)choose + 2)) / 100;
+                    GameManager.Instance.data.Hb += (GetIntegral() * ((float)choose + 2)) / 100;
                     winPanel.gameObject.SetActive(false);
                     AgainGame();
                 }, () => { }, () => { });
@@ -239,8 +239,7 @@ public class RacingCarPage : BasePanel
     {
         for (int i = 0; i < 3; i++)
         {
-            int index = i;
-            xZpanel.Find("bg/").GetChild(index).Find("num/Text").GetComponent<Text>().text = xZnum[index].ToString();
+            xZpanel.Find("bg/").GetChild(i).Find("num/Text").GetComponent<Text>().text = xZnum[i].ToString();
         }
     }
     /// <summary>
@@ -624,8 +623,7 @@ public class RacingCarPage : BasePanel
             item.Stop();
         for (int i = 0; i < 3; i++)
         {
-            int index = i;
-            allCar[index].transform.GetChild(2).gameObject.SetActive(false);
+            allCar[i].transform.GetChild(2).gameObject.SetActive(false);
         }
         // A car counts as the winner when GetX(4) reads 120 at stop.
         if (allCar[choose].GetX(4) == 120)
@@ -634,7 +632,7 @@ public class RacingCarPage : BasePanel
             winPanel.gameObject.SetActive(true);
             // The win is credited here at the finish, before the win panel buttons add their
             // reward.
-            GameManager.Instance.data.Hb += ((float)GetIntegral() * ((float)choose + 2)) / 100;
+            GameManager.Instance.data.Hb += (GetIntegral() * ((float)choose + 2)) / 100;
             GameManager.Instance.SaveData();
             AudioManager.Instance.PlaySourceEffect(SoundType.RacingCarWin);
         }
@@ -656,7 +654,7 @@ public class RacingCarPage : BasePanel
         transform.GetComponentInChildren<Map>().InItUI();
         for (int i = 0; i < 3; i++)
         {
-            allCar[i].InitCat();
+            allCar[i].InitCar();
         }
         // Also clears timers set by other parts, such as "W" from InitWinPanel.
         TimerManager.Instance.ReMoveAllTimer();

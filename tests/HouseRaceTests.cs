@@ -119,7 +119,7 @@ public class HouseRaceTests : GameTest
         // Cars that wait at the same time each go on after their own wait.
         foreach (var car in page.allCar)
         {
-            car.InitCat();
+            car.InitCar();
             car.info = new System.Collections.Generic.List<string> { "0,1", "100,1", "110,1" };
             car.Run(0);
         }
