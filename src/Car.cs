@@ -333,15 +333,15 @@ public class Car : MonoBehaviour
         hitsTwo = Physics.RaycastAll(ray1);
         hitsTwo.ToList().ForEach(hit => Two.Add(hit.transform.name.ToString()));
 
-        bool one = true;
+        bool isOpen = true;
         // A ray with fewer than two hits meets nothing but, at most, the road, so the way is open.
         // This car is then recorded as the hint in that direction.
         if (hitsOne.Length >= 2)
-            one = false;
+            isOpen = false;
         if (hitsTwo.Length >= 2)
-            one = false;
+            isOpen = false;
 
-        if (one)
+        if (isOpen)
         {
             // When both directions are open, the later down or left check replaces these hint
             // values.
@@ -496,8 +496,8 @@ public class Car : MonoBehaviour
     {
         if (car.carState == CarState.X)
         {
-            float needBetter = 0;
-            float needRight = 0;
+            float needBetter;
+            float needRight;
             float dis = Mathf.Abs(car.transform.position.x - transform.position.x);
             if (car.transform.position.x < transform.position.x)
             {
@@ -526,8 +526,8 @@ public class Car : MonoBehaviour
         }
         else
         {
-            float needBetter = 0;
-            float needRight = 0;
+            float needBetter;
+            float needRight;
             float dis = Mathf.Abs(car.transform.position.z - transform.position.z);
             if (car.transform.position.z < transform.position.z)
             {

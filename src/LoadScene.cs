@@ -123,18 +123,18 @@ public class LoadScene : MonoBehaviour
         // Each distinct colour becomes one car, built from all pixels of that colour.
         for (int i = 0; i < carColors.Count; i++)
         {
-            List<Vector2> v = new List<Vector2>();
+            List<Vector2> carPixels = new List<Vector2>();
             foreach (var item in textureInfoDic)
             {
                 if (item.Value == carColors[i])
                 {
-                    v.Add(item.Key);
+                    carPixels.Add(item.Key);
                 }
             }
 
             List<float> carXNum = new List<float>();
             Vector2 carCenterInTexture = Vector2.zero;
-            v.ForEach(carPos =>
+            carPixels.ForEach(carPos =>
             {
                 carCenterInTexture += carPos;
                 if (!carXNum.Contains(carPos.x))
@@ -146,14 +146,14 @@ public class LoadScene : MonoBehaviour
 
             // This is the average pixel position. A 2x3 block at x 4–5 and y 0–2 gives (4.5, 1),
             // which is then offset by the level center.
-            carCenterInTexture = new Vector2(carCenterInTexture.x / v.Count, carCenterInTexture.y / v.Count);
+            carCenterInTexture = new Vector2(carCenterInTexture.x / carPixels.Count, carCenterInTexture.y / carPixels.Count);
             Vector2 carCenter = carCenterInTexture - center;
 
             // Cars are assumed two pixels wide, so 6 pixels load the prefab "3x2". Odd counts
             // round down.
-            int lenth = v.Count / 2;
+            int lenth = carPixels.Count / 2;
             string carName = lenth.ToString() + "x2";
-            this.v = v;
+            this.v = carPixels;
             GameObject car = Instantiate(Resources.Load<GameObject>("Car/" + carName), transform.Find("Car"));
             car.transform.position = new Vector3(carCenter.x, 0.5f, carCenter.y);
             // The integer Range(0,1) always returns 0, so the added 180° flip never applies.
@@ -264,7 +264,7 @@ public class LoadScene : MonoBehaviour
                         // Road pieces sit 1.5 units outside the grid's half-size, the middle of a
                         // 3-wide road. With xMax 9 the left edge is 5 units out, so the piece sits
                         // at x = -3.5.
-                        Vector3 pos = new Vector3(-(float)(xMax + 1) / 2 + 1.5f, 0, (float)(yMax + 1) / 2 + 1.5f);
+                        Vector3 pos = new Vector3(-(xMax + 1) / 2 + 1.5f, 0, (yMax + 1) / 2 + 1.5f);
                         roadCorner.transform.position = pos;
                         roadCorner.GetComponent<Road>().eulerAngles = new Vector3(0, -180, 0);
                         roadCorner.GetComponent<Road>().roadIndex = 0;
@@ -279,7 +279,7 @@ public class LoadScene : MonoBehaviour
                         // ends, and piece 8 covers the top-left.
                         float distance = xMax + 1 - 3;
                         Vector3 scale = new Vector3(3, 1, distance);
-                        Vector3 pos = new Vector3((float)(xMax + 1) / 2 - (float)distance / 2, 0, (float)(yMax + 1) / 2 + 1.5f);
+                        Vector3 pos = new Vector3((xMax + 1) / 2 - distance / 2, 0, (yMax + 1) / 2 + 1.5f);
                         road.transform.position = pos;
                         road.transform.localScale = scale;
                         road.GetComponent<Road>().eulerAngles = new Vector3(0, -180, 0);
@@ -291,7 +291,7 @@ public class LoadScene : MonoBehaviour
                     {
                         GameObject roadCorner = Instantiate(Resources.Load<GameObject>("Scene/RoadCorner"), parent);
                         roadCorner.transform.eulerAngles = new Vector3(0, 0, 0);
-                        Vector3 pos = new Vector3((float)(xMax + 1) / 2 + 1.5f, 0, (float)(yMax + 1) / 2 + 1.5f);
+                        Vector3 pos = new Vector3((xMax + 1) / 2 + 1.5f, 0, (yMax + 1) / 2 + 1.5f);
                         roadCorner.transform.position = pos;
                         roadCorner.GetComponent<Road>().eulerAngles = new Vector3(0, -90, 0);
                         roadCorner.GetComponent<Road>().roadIndex = 2;
@@ -304,7 +304,7 @@ public class LoadScene : MonoBehaviour
                         road.transform.eulerAngles = new Vector3(0, 0, 0);
                         float distance = yMax + 1;
                         Vector3 scale = new Vector3(3, 1, distance);
-                        Vector3 pos = new Vector3((float)(xMax + 1) / 2 + 1.5f, 0, 0);
+                        Vector3 pos = new Vector3((xMax + 1) / 2 + 1.5f, 0, 0);
                         road.transform.position = pos;
                         road.transform.localScale = scale;
                         road.GetComponent<Road>().eulerAngles = new Vector3(0, -90, 0);
@@ -316,7 +316,7 @@ public class LoadScene : MonoBehaviour
                     {
                         GameObject roadCorner = Instantiate(Resources.Load<GameObject>("Scene/RoadCorner"), parent);
                         roadCorner.transform.eulerAngles = new Vector3(0, 90, 0);
-                        Vector3 pos = new Vector3((float)(xMax + 1) / 2 + 1.5f, 0, -((float)(yMax + 1) / 2 + 1.5f));
+                        Vector3 pos = new Vector3((xMax + 1) / 2 + 1.5f, 0, -((yMax + 1) / 2 + 1.5f));
                         roadCorner.transform.position = pos;
                         roadCorner.GetComponent<Road>().eulerAngles = new Vector3(0, 0, 0);
                         roadCorner.GetComponent<Road>().roadIndex = 4;
@@ -329,7 +329,7 @@ public class LoadScene : MonoBehaviour
                         road.transform.eulerAngles = new Vector3(0, 90, 0);
                         float distance = xMax + 1;
                         Vector3 scale = new Vector3(3, 1, distance);
-                        Vector3 pos = new Vector3(0, 0, -((float)(yMax + 1) / 2 + 1.5f));
+                        Vector3 pos = new Vector3(0, 0, -((yMax + 1) / 2 + 1.5f));
                         road.transform.position = pos;
                         road.transform.localScale = scale;
                         road.GetComponent<Road>().eulerAngles = new Vector3(0, 0, 0);
@@ -341,7 +341,7 @@ public class LoadScene : MonoBehaviour
                     {
                         GameObject roadCorner = Instantiate(Resources.Load<GameObject>("Scene/RoadCorner"), parent);
                         roadCorner.transform.eulerAngles = new Vector3(0, 180, 0);
-                        Vector3 pos = new Vector3(-(((float)(xMax + 1) / 2 + 1.5f)), 0, -((float)(yMax + 1) / 2 + 1.5f));
+                        Vector3 pos = new Vector3(-(((xMax + 1) / 2 + 1.5f)), 0, -((yMax + 1) / 2 + 1.5f));
                         roadCorner.transform.position = pos;
                         roadCorner.GetComponent<Road>().eulerAngles = new Vector3(0, 90, 0);
                         roadCorner.GetComponent<Road>().roadIndex = 6;
@@ -354,7 +354,7 @@ public class LoadScene : MonoBehaviour
                         road.transform.eulerAngles = new Vector3(0, 0, 0);
                         float distance = yMax + 1;
                         Vector3 scale = new Vector3(3, 1, distance);
-                        Vector3 pos = new Vector3(-(((float)(xMax + 1) / 2 + 1.5f)), 0, 0);
+                        Vector3 pos = new Vector3(-(((xMax + 1) / 2 + 1.5f)), 0, 0);
                         road.transform.position = pos;
                         road.transform.localScale = scale;
                         road.GetComponent<Road>().eulerAngles = new Vector3(0, 90, 0);
@@ -366,7 +366,7 @@ public class LoadScene : MonoBehaviour
                     {
                         GameObject road = Instantiate(Resources.Load<GameObject>("Scene/Road"), parent);
                         road.transform.eulerAngles = new Vector3(0, 0, 0);
-                        Vector3 pos = new Vector3(-(((float)(xMax + 1) / 2 + 1.5f)), 0, (float)(yMax + 1) / 2 + 1.5f);
+                        Vector3 pos = new Vector3(-(((xMax + 1) / 2 + 1.5f)), 0, (yMax + 1) / 2 + 1.5f);
                         road.transform.position = pos;
                         road.transform.localScale = new Vector3(3, 1, 3);
                         road.GetComponent<Road>().eulerAngles = new Vector3(0, 90, 0);
@@ -380,10 +380,10 @@ public class LoadScene : MonoBehaviour
                     {
                         GameObject road = Instantiate(Resources.Load<GameObject>("Scene/line"), parent);
                         road.transform.eulerAngles = new Vector3(0, 90, 0);
-                        road.transform.position = new Vector3(0, 0, 2 - (float)(yMax + 1) / 2);
+                        road.transform.position = new Vector3(0, 0, 2 - (yMax + 1) / 2);
                         road.transform.localScale = new Vector3(4, 1, xMax + 1);
                         // Stripes repeat once every two units along the grid width.
-                        road.GetComponent<MeshRenderer>().material.mainTextureScale = new Vector2(1, (float)(xMax + 1) / 2);
+                        road.GetComponent<MeshRenderer>().material.mainTextureScale = new Vector2(1, (xMax + 1) / 2);
                     }
                     break;
                 case 10:
@@ -403,7 +403,7 @@ public class LoadScene : MonoBehaviour
                             road.transform.eulerAngles = new Vector3(0, -90, 0);
                             road.transform.position = Vector3.zero + new Vector3(0, 0.001f, 0) + new Vector3(0, 0, (yMax + 1) / 2 - 2);
                             road.transform.localScale = new Vector3(4, 1, xMax + 1);
-                            road.GetComponent<MeshRenderer>().material.mainTextureScale = new Vector2(1, (float)(xMax + 1) / 2);
+                            road.GetComponent<MeshRenderer>().material.mainTextureScale = new Vector2(1, (xMax + 1) / 2);
                         }
                     }
                     break;
@@ -416,9 +416,9 @@ public class LoadScene : MonoBehaviour
     {
         // The theme folder is NowHouse+1, so house 0 loads from folder "1".
         int hosueThemeNum = GameManager.Instance.data.NowHouse + 1;
-        Vector3 pos = new Vector3(-(float)(xMax + 1) / 2 + 2.5f, 0, (float)(yMax + 1) / 2 - 2.5f);
+        Vector3 pos = new Vector3(-(xMax + 1) / 2 + 2.5f, 0, (yMax + 1) / 2 - 2.5f);
         GameObject theme = Instantiate(Resources.Load<GameObject>("Scene/" + hosueThemeNum + "/map_" + hosueThemeNum + "/" + 1), transform.Find("Theme"));
-        theme.transform.position = new Vector3(-(float)(xMax + 1) / 2 + 2.5f, 0, -(float)(yMax - 4) / 2 + 1.5f);
+        theme.transform.position = new Vector3(-(xMax + 1) / 2 + 2.5f, 0, -(yMax - 4) / 2 + 1.5f);
         // The barrier animation is taken from the first theme piece only.
         animationBarrier = theme.GetComponentInChildren<Animation>();
         GameObject theme1 = Instantiate(Resources.Load<GameObject>("Scene/" + hosueThemeNum + "/map_" + hosueThemeNum + "/" + 2), transform.Find("Theme"));

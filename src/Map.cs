@@ -56,9 +56,9 @@ public class Map : MonoBehaviour
                 {
                     speed = 2.5f;
                 }
-                ((RectTransform)zPoint.GetComponent<RectTransform>()).Translate(new Vector3(-1, 0, 0) * speed * Time.deltaTime);
+                zPoint.GetComponent<RectTransform>().Translate(new Vector3(-1, 0, 0) * speed * Time.deltaTime);
             }
-            ((RectTransform)allLoad[0].transform.GetComponent<RectTransform>()).Translate(new Vector3(-1, 0, 0) * speed * Time.deltaTime);
+            allLoad[0].transform.GetComponent<RectTransform>().Translate(new Vector3(-1, 0, 0) * speed * Time.deltaTime);
             allLoad[1].transform.Translate(new Vector3(-1, 0, 0) * speed * Time.deltaTime);
 
             // Once a piece is fully past the left edge it is moved to just after the other piece,

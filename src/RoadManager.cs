@@ -82,7 +82,7 @@ public class RoadManager : MonoBehaviour
         poslist.Add(GetRoadPos(car, roadNum));
         for (int i = roadNum + 1; i < roads.Length; i++)
         {
-            Vector3 pos = Vector3.zero;
+            Vector3 pos;
             // Even-indexed road points are pulled 5% toward the world origin; odd ones are used as
             // placed.
             if (i % 2 == 0)
@@ -133,7 +133,7 @@ public class RoadManager : MonoBehaviour
 
     private Vector3 GetRoadPos(Car car, int roadNum)
     {
-        Vector3 pos = Vector3.zero;
+        Vector3 pos;
 
         // Every fourth road point (3, 7, ...) joins along x, keeping the car's z; the rest join
         // along z, keeping its x.

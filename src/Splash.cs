@@ -21,7 +21,7 @@ public class Splash : MonoBehaviour
         // The key reads 0 until set, so only the first launch gets the 8-second fade. Later
         // launches take 2 seconds.
         int frist = PlayerPrefs.GetInt("frist");
-        int time=0;
+        int time;
         if (frist ==0)
         {
             time = 8;

@@ -34,18 +34,16 @@ public class UIRoot : MonoBehaviour
     /// <param name="pos">坐标点.</param>
     public Vector2 WorldToUGUI(Vector3 pos)
     {
-        Vector2 ViewportPos = camera.WorldToScreenPoint(pos);
-        Vector2 WorldObject_ScreenPosition_;
-        Vector2 worldScale = Instance.GetComponent<RectTransform>().sizeDelta;
-        WorldObject_ScreenPosition_ = ViewportPos;
+        Vector2 screenPos = camera.WorldToScreenPoint(pos);
+        Vector2 rootSize = Instance.GetComponent<RectTransform>().sizeDelta;
         Vector2 temp;
         // Offsets the screen point from the screen centre, then scales it to the root rect. On a
         // 1080-wide screen with a 720-wide root, x=810 maps to 180.
-        temp.x = WorldObject_ScreenPosition_.x - Screen.width / 2;
-        temp.y = WorldObject_ScreenPosition_.y - Screen.height / 2;
+        temp.x = screenPos.x - Screen.width / 2;
+        temp.y = screenPos.y - Screen.height / 2;
         Vector2 returnPos;
-        returnPos.x = temp.x * (worldScale.x / Screen.width);
-        returnPos.y = temp.y * (worldScale.y / Screen.height);
+        returnPos.x = temp.x * (rootSize.x / Screen.width);
+        returnPos.y = temp.y * (rootSize.y / Screen.height);
         return returnPos;
     }
 

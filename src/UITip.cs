@@ -25,9 +25,9 @@ public class UITip : MonoBehaviour
 
         // Nothing is done once every car has passed, so no hint appears after the level is
         // finished.
-        foreach (Car i in LoadScene.Instance.cars)
+        foreach (Car levelCar in LoadScene.Instance.cars)
         {
-            if (!i.isPass)
+            if (!levelCar.isPass)
             {
                 end = false;
             }
@@ -63,7 +63,7 @@ public class UITip : MonoBehaviour
 
         transform.GetComponent<RectTransform>().anchoredPosition = CanvasPosition;
 
-        Vector3 tweenTarget = Vector3.zero;
+        Vector3 tweenTarget;
 
         if (car.carState == CarState.X)
         {
@@ -85,9 +85,9 @@ public class UITip : MonoBehaviour
     void CheckCar()
     {
         bool end = true;
-        foreach (Car i in LoadScene.Instance.cars)
+        foreach (Car car in LoadScene.Instance.cars)
         {
-            if (!i.isInRoad)
+            if (!car.isInRoad)
             {
                 end = false;
             }
