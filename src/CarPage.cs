@@ -122,10 +122,10 @@ public class CarPage : BasePanel
                                 Destroy(moneyGameObject);
                             });
                         var effectShengji = Resources.Load<GameObject>("effect/prefabs/effect_shengji");
-                        var o = Instantiate(effectShengji, panleTrans.GetChild(i).Find("CarImg"));
+                        var effect = Instantiate(effectShengji, panleTrans.GetChild(i).Find("CarImg"));
                         // The level-up effect is loaded from Resources each time and removed after
                         // 0.6 seconds.
-                        Destroy(o, 0.6f);
+                        Destroy(effect, 0.6f);
                         GameManager.Instance.SaveData();
                     }
 
@@ -164,8 +164,6 @@ public class CarPage : BasePanel
                             {
                                 Debug.Log("免费升级");
                                 var data = GameManager.hbDataManager.carDatas[i];
-                                // nLevel is read here but never used afterward.
-                                var nLevel = GameManager.Instance.data.carsLevel[i];
                                 GameManager.Instance.data.carsLevel[i]++;
                                 GameManager.Instance.data.redTasks[3].progress++;
                                 data.onceMoney += data.levelGain;
@@ -177,8 +175,8 @@ public class CarPage : BasePanel
                                         Destroy(moneyGameObject);
                                     });
                                 var effectShengji = Resources.Load<GameObject>("effect/prefabs/effect_shengji");
-                                var o = Instantiate(effectShengji, panleTrans.GetChild(i).Find("CarImg"));
-                                Destroy(o, 0.6f);
+                                var effect = Instantiate(effectShengji, panleTrans.GetChild(i).Find("CarImg"));
+                                Destroy(effect, 0.6f);
                                 
                                 InitUI();
                                 GameManager.Instance.SaveData();
@@ -269,24 +267,24 @@ public class CarPage : BasePanel
         for (var t = 0; t < 10; t++)
         {
             yield return null;
-            var gameObject = Instantiate(money, transform);
-            gameObject.gameObject.SetActive(true);
+            var coin = Instantiate(money, transform);
+            coin.gameObject.SetActive(true);
             // The random midpoint of the curve falls in x -200..199 and y 0..229. The integer
             // Range overload excludes the maximum.
-            var vector2 = new Vector2(UnityEngine.Random.Range(-200, 200), UnityEngine.Random.Range(0, 230));
-            gameObject.GetComponent<RectTransform>().anchoredPosition = new Vector2(0, 140);
+            var midPoint = new Vector2(UnityEngine.Random.Range(-200, 200), UnityEngine.Random.Range(0, 230));
+            coin.GetComponent<RectTransform>().anchoredPosition = new Vector2(0, 140);
             // localPosition of target is used as an anchoredPosition, so the two only line up when
             // the anchors match.
             var targetPos = (Vector2)target.transform.localPosition;
             var path = new Vector3[]
             {
-                gameObject.GetComponent<RectTransform>().anchoredPosition,
-                vector2,
+                coin.GetComponent<RectTransform>().anchoredPosition,
+                midPoint,
                 targetPos
             };
-            gameObject.GetComponent<RectTransform>().DOScale(Vector3.one * 0.8f, 0.8f);
-            gameObject.GetComponent<RectTransform>().DOLocalPath(path, 0.8f, PathType.CatmullRom, PathMode.Full3D, 10)
-                .OnComplete(() => Destroy(gameObject.gameObject));
+            coin.GetComponent<RectTransform>().DOScale(Vector3.one * 0.8f, 0.8f);
+            coin.GetComponent<RectTransform>().DOLocalPath(path, 0.8f, PathType.CatmullRom, PathMode.Full3D, 10)
+                .OnComplete(() => Destroy(coin.gameObject));
         }
     }
 
@@ -350,7 +348,6 @@ public class CarPage : BasePanel
         if (isNowCar)
             t.GetComponent<Image>().sprite = selectSprite;
         var data = GameManager.hbDataManager.carDatas[index];
-        var maxLevel = data.maxLevel;
         // Lock state decides the label: the name while locked, otherwise the 1-based level.
         t.Find("LevelAndNameText").GetComponent<Text>().text = isLock ? data.name : "Lv" + (nLevel);
         t.Find("NameText").GetComponent<Text>().text = data.name;
@@ -376,25 +373,24 @@ public class CarPage : BasePanel
         t.Find("TipText").GetChild(0).gameObject.SetActive(false);
         t.Find("TipText").GetChild(1).gameObject.SetActive(false);
         t.Find("TipText").GetComponent<Text>().text = isLock ? "未解锁" : "已解锁";
-        var t1 = t.Find("UpButton").GetComponent<Button>();
-        var t2 = t.Find("ADButton").GetComponent<Button>();
+        var upBtn = t.Find("UpButton").GetComponent<Button>();
+        var adBtn = t.Find("ADButton").GetComponent<Button>();
         // The cash reward button only shows for an unlocked car whose reward has not been taken.
         t.Find("Hb").gameObject.SetActive(!isLock && !GameManager.Instance.data.carMoneyGet[index]);
         if (isLock)
         {
-            t1.gameObject.SetActive(false);
-            t2.interactable = true;
-            t1.gameObject.SetActive(false);
-            t2.GetComponentInChildren<Text>().text = "解锁新车";
-            t2.GetComponent<RectTransform>().anchoredPosition = new Vector2(100, -73.7f);
+            upBtn.gameObject.SetActive(false);
+            adBtn.interactable = true;
+            upBtn.gameObject.SetActive(false);
+            adBtn.GetComponentInChildren<Text>().text = "解锁新车";
+            adBtn.GetComponent<RectTransform>().anchoredPosition = new Vector2(100, -73.7f);
             if (index >0)
             {
-                var carData = GameManager.hbDataManager.carDatas[index-1] ;
                 // The ad unlock button stays disabled until the previous car reaches max level.
                 // The tip text uses index*10 to match the auto-unlock rule above.
                 if (!GameManager.hbDataManager.isMaxLevel(index-1))
                 {
-                    t2.interactable = false;
+                    adBtn.interactable = false;
                     t.Find("TipText").gameObject.SetActive(true);
                     t.Find("TipText").GetChild(0).gameObject.SetActive(false);
                     t.Find("TipText").GetChild(1).gameObject.SetActive(false);
@@ -402,7 +398,7 @@ public class CarPage : BasePanel
                 }
                 else
                 {
-                    t2.interactable = true;
+                    adBtn.interactable = true;
                 }
             }
         }
@@ -410,18 +406,18 @@ public class CarPage : BasePanel
         {
             if (!isMax)
             {
-                t1.transform.Find("Image").gameObject.SetActive(true);
-                t1.transform.Find("CoinText").gameObject.SetActive(true);
-                t1.transform.Find("Text").GetComponent<Text>().text = "升级";
-                t1.transform.Find("Text").GetComponent<RectTransform>().anchoredPosition =
-                    new Vector2(t1.transform.Find("Text").GetComponent<RectTransform>().anchoredPosition.x, 18);
-                var cast = data.initCost + data.levelCostMoney * (nLevel - 1);
-                t1.transform.Find("CoinText").GetComponent<Text>().text = cast.ToString();
-                t1.interactable = GameManager.Instance.data.Coin >= cast;
-                t2.interactable = true;
-                t2.GetComponentInChildren<Text>().text = "免费升级";
-                t2.GetComponent<RectTransform>().anchoredPosition = new Vector2(198.9f, -73.7f);
-                t1.gameObject.SetActive(true);
+                upBtn.transform.Find("Image").gameObject.SetActive(true);
+                upBtn.transform.Find("CoinText").gameObject.SetActive(true);
+                upBtn.transform.Find("Text").GetComponent<Text>().text = "升级";
+                upBtn.transform.Find("Text").GetComponent<RectTransform>().anchoredPosition =
+                    new Vector2(upBtn.transform.Find("Text").GetComponent<RectTransform>().anchoredPosition.x, 18);
+                var cost = data.initCost + data.levelCostMoney * (nLevel - 1);
+                upBtn.transform.Find("CoinText").GetComponent<Text>().text = cost.ToString();
+                upBtn.interactable = GameManager.Instance.data.Coin >= cost;
+                adBtn.interactable = true;
+                adBtn.GetComponentInChildren<Text>().text = "免费升级";
+                adBtn.GetComponent<RectTransform>().anchoredPosition = new Vector2(198.9f, -73.7f);
+                upBtn.gameObject.SetActive(true);
                 // The early return skips the max-level branch, whose remaining check would only be
                 // true here anyway.
                 return;
@@ -429,8 +425,8 @@ public class CarPage : BasePanel
 
             if (isMax)
             {
-                SetFull(t1);
-                t2.interactable = false;
+                SetFull(upBtn);
+                adBtn.interactable = false;
             }
         }
     }

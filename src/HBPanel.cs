@@ -38,7 +38,7 @@ public class HBPanel : BasePanel
     public  GameObject       hbIcon;
     public  GameObject       money;
     public  GameObject       target;
-    private int              i =  4;
+    private int              countdown =  4;
 
     #region 开启红包金额动画
     /// <summary>
@@ -50,20 +50,20 @@ public class HBPanel : BasePanel
         for (int i = 0; i < 10; i++)
         {
             yield return null;
-            GameObject obj = Instantiate(money,transform);
-            obj.gameObject.SetActive(true);
+            GameObject coin = Instantiate(money,transform);
+            coin.gameObject.SetActive(true);
             Vector2 center = new Vector2(Random.Range(-200, 200), Random.Range(18, 223));
-            obj.GetComponent<RectTransform>().anchoredPosition = new Vector2(0,128);
-            Vector2 t = target.transform.localPosition;
-            Vector3 [] v = new Vector3[]{
-                obj.GetComponent<RectTransform>().anchoredPosition,
+            coin.GetComponent<RectTransform>().anchoredPosition = new Vector2(0,128);
+            Vector2 targetPos = target.transform.localPosition;
+            Vector3 [] path = new Vector3[]{
+                coin.GetComponent<RectTransform>().anchoredPosition,
                 center,
-                t
+                targetPos
             };
 
-            obj.GetComponent<RectTransform>().DOScale(Vector3.one * 0.8f, 0.8f);
-            var tweener = obj.GetComponent<RectTransform>().DOLocalPath(v, 0.8f).OnComplete(()=> {
-                Destroy(obj.gameObject);
+            coin.GetComponent<RectTransform>().DOScale(Vector3.one * 0.8f, 0.8f);
+            coin.GetComponent<RectTransform>().DOLocalPath(path, 0.8f).OnComplete(()=> {
+                Destroy(coin.gameObject);
             });
         }
     }
@@ -268,11 +268,11 @@ public class HBPanel : BasePanel
         yield return new WaitForSeconds(1f);
         // Counts down from 4, so the number shown runs 3, 2, 1, 0, one per second, and the close
         // button appears at 0 unless this is the first join.
-        i--;
-        closePanel.Find("Countdown").GetComponentInChildren<Text>().text = i.ToString();
-        if (i >=1)
+        countdown--;
+        closePanel.Find("Countdown").GetComponentInChildren<Text>().text = countdown.ToString();
+        if (countdown >=1)
         StartCoroutine(ShowExit());
-        if (i == 0)
+        if (countdown == 0)
         {
             closePanel.Find("Countdown").gameObject.SetActive(false);
             if (!GameManager.Instance.data.IsFristJoin)
@@ -327,7 +327,7 @@ public class HBPanel : BasePanel
         closePanel.Find("Countdown").gameObject.SetActive(false);
         // The countdown and the visibility of the buttons are reset on each entry, because the
         // panel object is reused.
-        i = 4;
+        countdown = 4;
         cashBtn.gameObject.SetActive(false);
         isOpenHB = false;
         openPanel.Find("GoldenFinger").gameObject.SetActive(true);
@@ -458,7 +458,7 @@ public class HBPanel : BasePanel
                         showResultCallBack?.Invoke();
                     }
                 }
-                catch (Exception e)
+                catch (Exception)
                 {
                     Debug.LogError("胜利插屏异常");
                     showResultCallBack?.Invoke();

@@ -39,7 +39,6 @@ public class LosePage : BasePanel
         GameManager.Instance.LoadLevel();
 
         CanvasGroup canvasGroup = GetComponent<CanvasGroup>();
-        RectTransform rect = GetComponent<RectTransform>();
         // Raycasts stay blocked during the fade so a second tap cannot land, and they are restored
         // when the fade completes.
         canvasGroup.alpha = 0;
@@ -75,7 +74,6 @@ public class LosePage : BasePanel
         base.OnEnter();
         StartCoroutine(ShowResurrct());
         CanvasGroup canvasGroup = GetComponent<CanvasGroup>();
-        RectTransform rect = GetComponent<RectTransform>();
         canvasGroup.alpha = 0;
         canvasGroup.interactable = false;
         // The fade in starts after 2 seconds, and the panel becomes interactable only when fully

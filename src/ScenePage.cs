@@ -112,8 +112,7 @@ public class ScenePage : BasePanel
     {
         for (int i = 0; i < trans.childCount; i++)
         {
-            int index = i;
-            UpdateUI(index);
+            UpdateUI(i);
         }
     }
 
@@ -128,17 +127,17 @@ public class ScenePage : BasePanel
         while (index < 10)
         {
             yield return null;
-            GameObject money1= Instantiate(money, this.transform);
-            money1.gameObject.SetActive(true);
+            GameObject coin= Instantiate(money, this.transform);
+            coin.gameObject.SetActive(true);
             Vector2 moveVector2 = new Vector2(Random.Range(-200, 200), Random.Range(10, 230));
-            money1.GetComponent<RectTransform>().anchoredPosition = new Vector2(0, 127);
+            coin.GetComponent<RectTransform>().anchoredPosition = new Vector2(0, 127);
             Vector2 toVector2 =  target.transform.localPosition;
-            Vector3[] paths = new Vector3[]{ money1.GetComponent<RectTransform>().anchoredPosition,
+            Vector3[] paths = new Vector3[]{ coin.GetComponent<RectTransform>().anchoredPosition,
                                                  moveVector2,   toVector2 };
-            money1.GetComponent<RectTransform>().DOScale(Vector3.one * 0.8f, 0.8f );
-            money1.GetComponent<RectTransform>().DOLocalPath(paths, 0.8f, PathType.Linear, PathMode.Full3D, 10).OnComplete(()=>
+            coin.GetComponent<RectTransform>().DOScale(Vector3.one * 0.8f, 0.8f );
+            coin.GetComponent<RectTransform>().DOLocalPath(paths, 0.8f, PathType.Linear, PathMode.Full3D, 10).OnComplete(()=>
             {
-                Destroy(money1.gameObject);
+                Destroy(coin.gameObject);
 
             });
             index++;

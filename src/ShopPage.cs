@@ -135,8 +135,6 @@ public class ShopPage : BasePanel
     private void SwitchToHomePanel()
     {
         
-        var canvasGroup = GetComponent<CanvasGroup>();
-        var rectTrans = GetComponent<RectTransform>();
         transform.DOScale(0, 0.5f).OnComplete(()=>
         {
             // The scale is restored after the scale-out so the object is not left at zero.

@@ -55,16 +55,16 @@ public class SkinPage : BasePanel
 
     public void RandomSkin()
     {
-        List<int> have = new List<int>();
+        List<int> candidates = new List<int>();
         // Starts at 1, so vehicle 0 is never offered here, nor are vehicles 9 and 11.
         for (int i = 1; i < GameManager.Instance.data.Cars.Length; i++)
         {
             if (!GameManager.Instance.data.Cars[i] && i != 9 && i != 11)
             {
-                have.Add(i);
+                candidates.Add(i);
             }
         }
-        if (have.Count == 0)
+        if (candidates.Count == 0)
         {
             // The 150 coins are credited on entry with no ad, and now keeps its previous value.
             transform.Find("Box").gameObject.SetActive(false);
@@ -74,9 +74,9 @@ public class SkinPage : BasePanel
         }
         else
         {
-            // The recursive overload picks a position in the have list, which holds at most nine
+            // The recursive overload picks a position in candidates, which holds at most nine
             // vehicles, so it never rerolls.
-            now = have[RandomSkin(have.Count)];
+            now = candidates[RandomSkin(candidates.Count)];
 
             Debug.Log(now);
             skin.sprite = Resources.Load<Sprite>("CarImage/" + now);

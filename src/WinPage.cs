@@ -109,7 +109,6 @@ public class WinPage : BasePanel
         skinProgress.fillAmount = 1 - GameManager.Instance.data.HBProgress;
         skinProgressText.text = Mathf.Floor(GameManager.Instance.data.HBProgress * 100) + "%";
         CanvasGroup cg = GetComponent<CanvasGroup>();
-        RectTransform rect = GetComponent<RectTransform>();
         cg.alpha = 0;
 
         cg.DOFade(1, 1f).OnComplete(() =>
@@ -152,7 +151,6 @@ public class WinPage : BasePanel
         GameManager.Instance.data.Level += 1;
         GameManager.Instance.LoadLevel();
         CanvasGroup cg = GetComponent<CanvasGroup>();
-        RectTransform rect = GetComponent<RectTransform>();
         cg.alpha = 0;
         // Taps are blocked during the fade and allowed again only after the home page is pushed.
         cg.blocksRaycasts = false;
@@ -208,7 +206,7 @@ public class WinPage : BasePanel
             // Child i of Task must be the row for tasks[i].
             Task.transform.GetChild(i).transform.Find("TaskText").GetComponent<Text>().text = GameManager.Instance.data.tasks[i].name + string.Format("（{0}/{1}）", GameManager.Instance.data.tasks[i].progress, GameManager.Instance.data.tasks[i].target);
             //固定插入任务进度
-            Task.transform.GetChild(i).transform.Find("Pogress").GetComponent<Image>().fillAmount = (float)GameManager.Instance.data.tasks[i].progress / (float)GameManager.Instance.data.tasks[i].target;
+            Task.transform.GetChild(i).transform.Find("Pogress").GetComponent<Image>().fillAmount = (float)GameManager.Instance.data.tasks[i].progress / GameManager.Instance.data.tasks[i].target;
         }
         Task.transform.Find("Coin/Text").GetComponent<Text>().text = "+" + levelCoin;
         //设置广告显示数量
