@@ -61,9 +61,9 @@ public class CashPage : BasePanel
         
         // The withdraw request is only sent after a successful login. A failed login leaves the
         // page unchanged.
-        WeChatContral.Instance.Login((B) =>
+        WeChatContral.Instance.Login((success) =>
         {
-            if (B)
+            if (success)
             {
                 WeChatContral.Instance.PushCoins(GameManager.Instance.data.Level,"HB1");
                 WeChatContral.Instance.Withdraw("HB1", value =>

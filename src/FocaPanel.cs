@@ -67,22 +67,22 @@ public class FocaPanel : BasePanel
     /// Spawns ten cash icons, one per frame, that fly from the opened card through a random point
     /// to target and are destroyed on arrival.
     /// </summary>
-    public IEnumerator GetHBCoinFun(int m)
+    public IEnumerator GetHBCoinFun(int index)
     {
         for (int i = 0; i < 10; i++)
         {
             yield return null;
             GameObject g = Instantiate(money, transform);
             g.gameObject.SetActive(true);
-            Vector2 v1 = new Vector2(UnityEngine.Random.Range(-200, 200), UnityEngine.Random.Range(18, 223));
-            g.GetComponent<RectTransform>().anchoredPosition = cards[m].GetComponent<RectTransform>().anchoredPosition;
-            Vector2 v2 = target.transform.localPosition;
+            Vector2 midPoint = new Vector2(UnityEngine.Random.Range(-200, 200), UnityEngine.Random.Range(18, 223));
+            g.GetComponent<RectTransform>().anchoredPosition = cards[index].GetComponent<RectTransform>().anchoredPosition;
+            Vector2 targetPos = target.transform.localPosition;
             // Path is start, a random midpoint between -200..200 x and 18..223 y, then the target,
             // so each icon arcs differently.
-            Vector3[] c = new Vector3[] { g.GetComponent<RectTransform>().anchoredPosition, v1, v2 };
+            Vector3[] path = new Vector3[] { g.GetComponent<RectTransform>().anchoredPosition, midPoint, targetPos };
 
             g.GetComponent<RectTransform>().DOScale(Vector3.one * 0.8f, 0.8f);
-            g.GetComponent<RectTransform>().DOLocalPath(c, 0.8f).OnComplete(() =>
+            g.GetComponent<RectTransform>().DOLocalPath(path, 0.8f).OnComplete(() =>
             {
                 Destroy(g.gameObject);
             });
@@ -98,20 +98,20 @@ public class FocaPanel : BasePanel
     /// <summary>
     /// Same flight as the cash icons but twenty coins aimed at target2.
     /// </summary>
-    public IEnumerator GetCoinFun(int m)
+    public IEnumerator GetCoinFun(int index)
     {
         for (int i = 0; i < 20; i++)
         {
             yield return null;
             GameObject g = Instantiate(coin, transform);
             g.gameObject.SetActive(true);
-            Vector2 v1 = new Vector2(UnityEngine.Random.Range(-200, 200), UnityEngine.Random.Range(18, 223));
-            g.GetComponent<RectTransform>().anchoredPosition = cards[m].GetComponent<RectTransform>().anchoredPosition;
-            Vector2 v2 = target2.transform.localPosition;
-            Vector3[] c = new Vector3[] { g.GetComponent<RectTransform>().anchoredPosition, v1, v2 };
+            Vector2 midPoint = new Vector2(UnityEngine.Random.Range(-200, 200), UnityEngine.Random.Range(18, 223));
+            g.GetComponent<RectTransform>().anchoredPosition = cards[index].GetComponent<RectTransform>().anchoredPosition;
+            Vector2 targetPos = target2.transform.localPosition;
+            Vector3[] path = new Vector3[] { g.GetComponent<RectTransform>().anchoredPosition, midPoint, targetPos };
 
             g.GetComponent<RectTransform>().DOScale(Vector3.one * 0.8f, 0.8f);
-            g.GetComponent<RectTransform>().DOLocalPath(c, 0.8f).OnComplete(() =>
+            g.GetComponent<RectTransform>().DOLocalPath(path, 0.8f).OnComplete(() =>
             {
                 Destroy(g.gameObject);
             });
@@ -179,61 +179,61 @@ public class FocaPanel : BasePanel
         }
         // The exit button appears 3.5 seconds after entering.
         Invoke("ShowExitBtn", 3.5f);
-        openBtn.interactable = IsAllOpen();
+        openBtn.interactable = HasClosedCard();
     }
 
-    public void OpenRedFun(int m)
+    public void OpenRedFun(int index)
     {
         // The reward is applied only after the flip finishes; tapping the same card again before
         // then could start a second flip.
-        cards[m].Find("Close").GetComponent<RectTransform>().DOLocalRotate(new Vector3(0, -180, 0), 0.3f, RotateMode.Fast).OnComplete(() =>
+        cards[index].Find("Close").GetComponent<RectTransform>().DOLocalRotate(new Vector3(0, -180, 0), 0.3f, RotateMode.Fast).OnComplete(() =>
            {
                // Stops the idle bob and snaps all cards back so none stays mid-lift.
                tween.Kill();
-               cards[m].localScale = new Vector3(1.05f, 1.05f, 1.05f);
+               cards[index].localScale = new Vector3(1.05f, 1.05f, 1.05f);
                RestoreUI();
-               cards[m].Find("Close").gameObject.SetActive(false);
-               cards[m].Find("Open").gameObject.SetActive(true);
-               switch (allReward[m])
+               cards[index].Find("Close").gameObject.SetActive(false);
+               cards[index].Find("Open").gameObject.SetActive(true);
+               switch (allReward[index])
                {
                    case 0:
                        GameManager.Instance.data.HbCoin += superMoney;
-                       StartCoroutine(GetHBCoinFun(m));
+                       StartCoroutine(GetHBCoinFun(index));
                        // Marking -1 keeps the card out of OpenBtnFun's choices and counts it as
-                       // opened in IsAllOpen.
-                       allReward[m] = -1;
+                       // opened in HasClosedCard.
+                       allReward[index] = -1;
                        break;
 
                    case 1:
                        GameManager.Instance.data.HbCoin += cijiRed;
-                       StartCoroutine(GetHBCoinFun(m));
-                       allReward[m] = -1;
+                       StartCoroutine(GetHBCoinFun(index));
+                       allReward[index] = -1;
                        break;
 
                    case 2:
                        GameManager.Instance.data.Coin += 150;
-                       StartCoroutine(GetCoinFun(m));
-                       allReward[m] = -1;
+                       StartCoroutine(GetCoinFun(index));
+                       allReward[index] = -1;
                        break;
                }
 
-               openBtn.interactable = IsAllOpen();
+               openBtn.interactable = HasClosedCard();
 
                
            });
     }
     //判断所有卡片是否都已经开启 如果开启去掉开红包按钮
-    public bool IsAllOpen()
+    public bool HasClosedCard()
     {
-        int m = 0;
+        int openedCount = 0;
         for (int i = 0; i < 3; i++)
         {
             if (allReward[i] == -1)
             {
-                m++;
+                openedCount++;
             }
         }
-        if (m >= 3)
+        if (openedCount >= 3)
         {
             return false;
         }
@@ -304,10 +304,10 @@ public class FocaPanel : BasePanel
     {
         // Retries by recursion until an unused type is drawn; it never ends if allReward already
         // holds all three.
-        int m = UnityEngine.Random.Range(0, 3);
-        if (!allReward.Contains(moren[m]))
+        int randomIndex = UnityEngine.Random.Range(0, 3);
+        if (!allReward.Contains(moren[randomIndex]))
         {
-            allReward.Add(moren[m]);
+            allReward.Add(moren[randomIndex]);
         }
         else
         {

@@ -5,7 +5,7 @@ public class GetPhonePanel : BasePanel
 {
     public Button getBtn;
     public Button doubleBtn;
-    private int   r;
+    private int   cardNum;
     public Text   ms;
 
     protected override void Awake()
@@ -24,7 +24,7 @@ public class GetPhonePanel : BasePanel
             }
             AdControl.Instance.ShowRwAd("level_phone_double", () =>
             {
-                GameManager.Instance.data.phoneCards +=r;
+                GameManager.Instance.data.phoneCards +=cardNum;
                 GameManager.Instance.SaveData();
                 BackToWin();
             });
@@ -35,12 +35,12 @@ public class GetPhonePanel : BasePanel
     {
         base.OnEnter();
         AdControl.Instance.SendEvent("level_phone_show",GameManager.Instance.data.Level.ToString());
-        // Unity's integer Random.Range excludes the upper bound, so r is 2 or 3 fragments.
-        r = Random.Range(2,4);
-        ms.text= "华为mate40 Pro 碎片 x" + r;
-        // The fragments are granted here on entry; the double button later adds the same r again,
-        // so doubling gives 2r in total.
-        GameManager.Instance.data.phoneCards += r;
+        // Unity's integer Random.Range excludes the upper bound, so cardNum is 2 or 3 fragments.
+        cardNum = Random.Range(2,4);
+        ms.text= "华为mate40 Pro 碎片 x" + cardNum;
+        // The fragments are granted here on entry; the double button later adds the same cardNum
+        // again, so doubling gives twice cardNum in total.
+        GameManager.Instance.data.phoneCards += cardNum;
         // This consumes the head of phoneNum, the level that ExitHB compares against to route
         // here; entering this panel twice would drop a second scheduled level.
         GameManager.Instance.data.phoneNum.RemoveAt(0);

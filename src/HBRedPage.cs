@@ -108,15 +108,15 @@ public class HBRedPage : BasePanel
     public IEnumerator StartHBRain()
     {
         GameManager.Instance.data.HbyTimes++;
-        GameObject ob = hbs.GetChild(0).gameObject;
+        GameObject template = hbs.GetChild(0).gameObject;
         int        RangeNum = (50);
         // 50 spawns at 0.2s each last about 10s, matching gameTime.
         for (int i = 0; i < RangeNum; i++)
         {
             yield return new WaitForSeconds(0.2f);
-            GameObject obj = Instantiate(ob, hbs);
-            obj.SetActive(true);
-            obj.GetComponent<RectTransform>().anchoredPosition = new Vector2(Random.Range(-Screen.width/2+200, Screen.width/2-200), Screen.height/2 + 200);
+            GameObject hb = Instantiate(template, hbs);
+            hb.SetActive(true);
+            hb.GetComponent<RectTransform>().anchoredPosition = new Vector2(Random.Range(-Screen.width/2+200, Screen.width/2-200), Screen.height/2 + 200);
             
         }
         // Child 0 is the template, so the clones are destroyed from index 1 onward.

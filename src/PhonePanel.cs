@@ -25,7 +25,7 @@ public class PhonePanel : BasePanel {
     public Text lotText;
     public bool canExit;
     public ScrollRect scroll;
-    int i ;
+    int arrowIndex ;
     int index;
     int target;
     float time;
@@ -188,14 +188,14 @@ public class PhonePanel : BasePanel {
     /// arrow needs at least three children.
     /// </summary>
     void ArrowMove() {
-        if (i==0) {
+        if (arrowIndex==0) {
             arrow.GetChild(1).gameObject.SetActive(false);
             arrow.GetChild(2).gameObject.SetActive(false);
         }
-        arrow.GetChild(i).gameObject.SetActive(true);
-        i++;
-        if (i>=3) {
-            i = 0;
+        arrow.GetChild(arrowIndex).gameObject.SetActive(true);
+        arrowIndex++;
+        if (arrowIndex>=3) {
+            arrowIndex = 0;
         }
     }
     /// <summary>
@@ -378,28 +378,28 @@ public class PhonePanel : BasePanel {
     /// </summary>
     public int RandomCard()
     {
-        int  i = UnityEngine.Random.Range(0, 100);
-        if (i >= 0 && i < 35)
+        int  roll = UnityEngine.Random.Range(0, 100);
+        if (roll >= 0 && roll < 35)
         {
             return 0;
         }
-        else if (i >= 35 && i < 50)
+        else if (roll >= 35 && roll < 50)
         {
             return 1;
         }
-        else if (i >= 50 && i < 55)
+        else if (roll >= 50 && roll < 55)
         {
             return 2;
         }
-        else if (i >= 55 && i < 57)
+        else if (roll >= 55 && roll < 57)
         {
             return 3;
         }
-        else if (i >= 57 && i < 58)
+        else if (roll >= 57 && roll < 58)
         {
             return 4;
         }
-        else if (i >= 58)
+        else if (roll >= 58)
         {
             return 6;
         }

@@ -181,11 +181,11 @@ public class RankPage : BasePanel
         dividendlist = new List<int>();
         int caishen = GameManager.Instance.data.DayCaishen;
         int allcaishen = caishen;
-        int bongs = GameManager.Instance.data.sportCar;
-        if (bongs > 0)
+        int ownCaishen = GameManager.Instance.data.sportCar;
+        if (ownCaishen > 0)
         {
-            caishen -= bongs;
-            dividendlist.Add(bongs);
+            caishen -= ownCaishen;
+            dividendlist.Add(ownCaishen);
             haveP = true;
         }
         while (caishen > 0)

@@ -77,7 +77,7 @@ public class RedTaskPage : BasePanel
         t.Find("TaskContent").GetComponent<Text>().text = string.Format(redTask.content, redTask.target);
         t.Find("Progress/Text").GetComponent<Text>().text = redTask.progress+"/"+redTask.target;
         // A zero target divides to NaN or infinity; Lerp clamps the value to the range 0 to 1.
-        t.Find("Progress/Image").GetComponent<Image>().fillAmount = Mathf.Lerp(0, 1, ((float)redTask.progress / (float)redTask.target));
+        t.Find("Progress/Image").GetComponent<Image>().fillAmount = Mathf.Lerp(0, 1, ((float)redTask.progress / redTask.target));
         transform.Find("Moeny/Text").GetComponent<Text>().text = GameManager.Instance.data.RedTaskHB.ToString()+" 元";
 
         // Listeners are cleared first since SetTask runs on every entry and after each claim.

@@ -51,14 +51,14 @@ public class SignPage : BasePanel
         shockBtn.onClick.AddListener(ShockBtn);
         homePageBtn.onClick.AddListener(SwitchToHomePage);
 
-        // Copying i into m gives each listener its own index. Otherwise every closure would share
+        // Copying i into day gives each listener its own index. Otherwise every closure would share
         // the loop variable and end up at 7. Child 1 of each day is its claimable state.
         for (int i = 0; i < 7; i++)
         {
-            int m = i;
+            int day = i;
             signBtns.GetChild(i).GetChild(1).GetComponent<Button>().onClick.AddListener(() =>
             {
-                OnSignBtnClik(m);
+                OnSignBtnClik(day);
             });
         }
         GameManager.Instance.ButtonAddSound(this.transform);
@@ -175,7 +175,7 @@ public class SignPage : BasePanel
     public void InitSignBtn()
     {
 
-        int m = GameManager.Instance.data.DaysList.Count;
+        int loginDays = GameManager.Instance.data.DaysList.Count;
 
         // Each slot gets one state: 0 is claimed, 1 is claimable (unclaimed and below
         // DaysList.Count), 2 is locked. signNum ends as the last claimable index, so with
@@ -186,7 +186,7 @@ public class SignPage : BasePanel
             {
                 ChangeSign(signBtns.GetChild(i), 0);
             }
-            else if (i < m)
+            else if (i < loginDays)
             {
                 ChangeSign(signBtns.GetChild(i), 1);
                 signNum = i;
@@ -206,13 +206,14 @@ public class SignPage : BasePanel
 
     }
     /// <summary>
-    /// Shows exactly one of the first three children, chosen by n. Any other n hides all three.
+    /// Shows exactly one of the first three children, chosen by state. Any other state hides all
+    /// three.
     /// </summary>
-    private void ChangeSign(Transform trans, int n)
+    private void ChangeSign(Transform trans, int state)
     {
-        trans.GetChild(0).gameObject.SetActive(n == 0);
-        trans.GetChild(1).gameObject.SetActive(n == 1);
-        trans.GetChild(2).gameObject.SetActive(n == 2);
+        trans.GetChild(0).gameObject.SetActive(state == 0);
+        trans.GetChild(1).gameObject.SetActive(state == 1);
+        trans.GetChild(2).gameObject.SetActive(state == 2);
     }
     /// <summary>
     /// 是否拥有所有汽车
@@ -221,9 +222,9 @@ public class SignPage : BasePanel
     public bool IsHaveAllCar()
     {
         // Returns true when Cars is empty.
-        foreach (bool m in GameManager.Instance.data.Cars)
+        foreach (bool owned in GameManager.Instance.data.Cars)
         {
-            if (!m)
+            if (!owned)
             {
                 return false;
             }

@@ -41,10 +41,10 @@ public class TreasurePage : BasePanel
         coinNum = new List<int>() { 50, 50, 50, 100, 100, 50, 200, 50, 500 };
         for (int i = 0; i < chests.childCount; i++)
         {
-            int num = i;
+            int index = i;
             // Copying i into a local gives each lambda its own index; capturing i directly would
             // make every button use the final value.
-            chests.GetChild(num).GetComponent<Button>().onClick.AddListener(() => BoxOnClick(num));
+            chests.GetChild(index).GetComponent<Button>().onClick.AddListener(() => BoxOnClick(index));
         }
         getKeyButton.GetComponent<Button>().onClick.AddListener(ADaddKey);
         doubleBtn.onClick.AddListener(ADDouble);
@@ -113,14 +113,14 @@ public class TreasurePage : BasePanel
                 BoxImg.GetChild(3).GetComponent<Text>().text = "转盘劵";
                 turnTableNum++;
             }
-            else if (prize == 200 && UnLockFristCat() != -1)
+            else if (prize == 200 && UnLockFristCar() != -1)
             {
                 BoxImg.GetChild(0).gameObject.SetActive(false);
                 BoxImg.GetChild(1).gameObject.SetActive(false);
                 BoxImg.GetChild(2).gameObject.SetActive(true);
                 BoxImg.GetChild(3).gameObject.SetActive(false);
-                BoxImg.GetChild(2).GetComponent<Image>().sprite = Resources.Load<Sprite>("CarImage/" + UnLockFristCat());
-                GameManager.Instance.data.NowCar = UnLockFristCat();
+                BoxImg.GetChild(2).GetComponent<Image>().sprite = Resources.Load<Sprite>("CarImage/" + UnLockFristCar());
+                GameManager.Instance.data.NowCar = UnLockFristCar();
                 GameManager.Instance.data.Cars[GameManager.Instance.data.NowCar] = true;
                 GameManager.Instance.SaveData();
             }
@@ -238,8 +238,7 @@ public class TreasurePage : BasePanel
         }
         adB.interactable = false;
         adB.gameObject.SetActive(true);
-        List<int> num = new List<int>() { 3, 4, 5 };
-        this.num = num;
+        this.num = new List<int>() { 3, 4, 5 };
         adB.GetComponent<Image>().sprite = noad;
         mask.SetActive(true);
         getCoin = 0;
@@ -315,7 +314,7 @@ public class TreasurePage : BasePanel
     /// <summary>
     /// Returns the first unowned vehicle index, or -1 when all are owned.
     /// </summary>
-    public int UnLockFristCat()
+    public int UnLockFristCar()
     {
         for (int i = 0; i < GameManager.Instance.data.Cars.Length; i++)
         {

@@ -72,10 +72,10 @@ public class TurntablePage : BasePanel
             yield return null;
             GameObject temp = Instantiate(money, transform);
             temp.gameObject.SetActive(true);
-            Vector2 ss = new Vector2(Random.Range(-200, 200), Random.Range(18, 223));
+            Vector2 midPoint = new Vector2(Random.Range(-200, 200), Random.Range(18, 223));
             temp.GetComponent<RectTransform>().anchoredPosition = new Vector2(0, 128);
             Vector2 targetPos = target.transform.localPosition;
-            Vector3[] path = { temp.GetComponent<RectTransform>().anchoredPosition, ss, targetPos };
+            Vector3[] path = { temp.GetComponent<RectTransform>().anchoredPosition, midPoint, targetPos };
             temp.GetComponent<RectTransform>().DOScale(Vector3.one * 0.8f, 0.8f);
             temp.GetComponent<RectTransform>().DOLocalPath(path, 0.8f,PathType.CatmullRom,PathMode.Sidescroller2D,10).OnComplete(()=>{
                 Destroy(temp.gameObject);
@@ -106,7 +106,7 @@ public class TurntablePage : BasePanel
         // the spin is granted and spent in one step.
         if (GameManager.Instance.data.TurntableNum <= 0)
         {
-            ControlsBase<AdControl>.Instance.ShowRwAd("zp_cj_video", (AndroidControl.Callback)(() =>
+            ControlsBase<AdControl>.Instance.ShowRwAd("zp_cj_video", () =>
            {
                GameManager.Instance.data.turntableTime--;
                GameManager.Instance.data.TurntableNum += 1;
@@ -114,9 +114,9 @@ public class TurntablePage : BasePanel
                lastTurntableText.text = GameManager.Instance.data.TurntableNum.ToString();
                this.getTurntablePanle.SetActive(false);
                StartTurntable();
-           }), (AndroidControl.Callback)(() =>
+           }, () =>
            {
-           }), (AndroidControl.Callback)(() => {}));
+           }, () => {});
             return;
         }
         StartTurntable();
@@ -257,7 +257,7 @@ public class TurntablePage : BasePanel
     /// </summary>
     public void OnDoubleClick()
     {
-        ControlsBase<AdControl>.Instance.ShowRwAd("zp_double_video", (AndroidControl.Callback)(() =>
+        ControlsBase<AdControl>.Instance.ShowRwAd("zp_double_video", () =>
         {
             if (hbCoin != 0)
             {
@@ -277,15 +277,15 @@ public class TurntablePage : BasePanel
             getPanle.gameObject.SetActive(false);
             hbCoin = 0;
             getPanle.gameObject.SetActive(false);
-        }), (AndroidControl.Callback)(() =>
+        }, () =>
         {
-        }), (AndroidControl.Callback)(() => {}));
+        }, () => {});
     }
 
     public void GetTurntable()
     {
 
-        ControlsBase<AdControl>.Instance.ShowRwAd("zp_cj_video", (AndroidControl.Callback)(() =>
+        ControlsBase<AdControl>.Instance.ShowRwAd("zp_cj_video", () =>
         {
             GameManager.Instance.data.turntableTime--;
             GameManager.Instance.data.TurntableNum += 1;
@@ -293,9 +293,9 @@ public class TurntablePage : BasePanel
             lastTurntableText.text = GameManager.Instance.data.TurntableNum.ToString();
             this.getTurntablePanle.SetActive(false);
 
-        }), (AndroidControl.Callback)(() =>
+        }, () =>
         {
-        }), (AndroidControl.Callback)(() => {}));
+        }, () => {});
     }
 
     /// <summary>
