@@ -151,8 +151,8 @@ public class HousePage : BasePanel
         // Elapsed time counts from the stamp's day, hour, minute and second.
         var timeSubSecond = GetPassSecond(hData.lastTime);
         var timeSubMinute = timeSubSecond / 60;
-        var timeSubHaomiao = timeSubSecond % 60;
-        Debug.Log(timeSubMinute + "mmss" + timeSubHaomiao);
+        var timeSubRestSecond = timeSubSecond % 60;
+        Debug.Log(timeSubMinute + "mmss" + timeSubRestSecond);
         // The wait is 300 seconds. With 105 seconds elapsed, 195 remain, giving m = 3 and mm = 15,
         // shown as "03:15". The leading "0" assumes fewer than 10 minutes are left, and the
         // seconds are not zero-padded.
@@ -667,7 +667,7 @@ public class HousePage : BasePanel
     private void UpdateTwo()
     {
         var child = prefabsTrans.GetChild(1);
-        var ad = child.GetChild(0);
+        var done = child.GetChild(0);
         var text = child.GetChild(2);
         var slider = child.GetChild(4);
         var buyADBtn = child.GetChild(5);
@@ -677,7 +677,7 @@ public class HousePage : BasePanel
         // finished marker is shown.
         if (hData.houseTwoNum + 1 >= house.GetTwo().Length)
         {
-            ad.gameObject.SetActive(true);
+            done.gameObject.SetActive(true);
             text.gameObject.SetActive(false);
             slider.gameObject.SetActive(false);
             buyADBtn.gameObject.SetActive(false);
@@ -688,7 +688,7 @@ public class HousePage : BasePanel
         image.GetComponent<Image>().sprite = temp.sprite;
         text.gameObject.SetActive(true);
         slider.gameObject.SetActive(true);
-        ad.gameObject.SetActive(false);
+        done.gameObject.SetActive(false);
         text.GetComponentInChildren<Text>().text = temp.experience.ToString();
 
         slider.GetChild(0).GetComponent<Image>().fillAmount = (hData.houseTwoNum + 1) * 1f / house.GetTwo().Length;
